@@ -1,0 +1,10 @@
+namespace SW_API
+{
+    public abstract class SWObject
+    {
+        public virtual bool Select(bool append, SelectData selectData)
+        {
+            return false;
+        }
+    }
+}
