@@ -4,7 +4,6 @@ using SWinterop = SolidWorks.Interop.sldworks;
 using SWconst = SolidWorks.Interop.swconst;
 using NLog;
 
-using EG;
 using PG.Math;
 using SystemEx;
 using System.Runtime.InteropServices.ComTypes;

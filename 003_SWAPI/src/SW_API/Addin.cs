@@ -38,7 +38,7 @@ namespace SW_API.Addin
 
         #region Helpers
 
-        public UserProgressBar GetUserProgressBar()
+        public ProgressBar GetUserProgressBar()
         {
             SolidWorks.Interop.sldworks.UserProgressBar progressBar;
             bool res = SWInstance._sldWorks.GetUserProgressBar(out progressBar);
@@ -46,7 +46,7 @@ namespace SW_API.Addin
             {
                 throw new SWAPIException("User progress bar retrieval failed!");
             }
-            return new UserProgressBar(progressBar);
+            return new ProgressBar(progressBar);
         }
 
         #endregion

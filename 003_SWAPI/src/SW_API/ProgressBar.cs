@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using SystemEx;
-using Excel.SwEx;
 
 namespace SW_API
 {

@@ -5,7 +5,6 @@ using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using SystemEx;
 using System.Runtime.InteropServices;
-using Excel.SwEx;
 
 namespace SW_API
 {

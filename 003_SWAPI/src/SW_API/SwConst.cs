@@ -177,6 +177,7 @@ namespace SW_API
 
     public enum StandardViews
     {
+        Default = -1,
         Front = 1,
         Back = 2,
         Left = 3,

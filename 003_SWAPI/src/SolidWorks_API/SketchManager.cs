@@ -261,7 +261,7 @@ namespace SW_API
         /// <param name="y3">z of second point</param>
         /// <param name="transform"> transform model to sketch or not</param>
         /// <returns>SketchLine</returns>
-        public SketchLine CreateLine(double x1, double x2, double x3, double y1, double y2, double y3, bool transform)
+        public SketchLine CreateLine(double x1, double x2, double x3, double y1, double y2, double y3, bool transform = false)
         {
             return this.CreateLine(new SystemEx.Vector3(x1, x2, x3), new SystemEx.Vector3(y1, y2, y3), transform);
         }
@@ -281,8 +281,8 @@ namespace SW_API
                 {
                     var start = _document.MathUtility.ToMathPointSafe(startPoint);
                     var end = _document.MathUtility.ToMathPointSafe(endPoint);
-                    var sPoint = start.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
-                    var ePoint = end.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
+                    var sPoint = start.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
+                    var ePoint = end.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
                     var lineTemp = _sketchManager.SW_CreateLine(sPoint.ToVector3(), ePoint.ToVector3());
                     return new SketchLine(lineTemp, ActiveSketch);
                 }
@@ -329,8 +329,8 @@ namespace SW_API
             {
                 var startTemp = _document.MathUtility.ToMathPointSafe(startPoint);
                 var endTemp = _document.MathUtility.ToMathPointSafe(endPoint);
-                var sPoint = startTemp.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
-                var ePoint = endTemp.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
+                var sPoint = startTemp.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
+                var ePoint = endTemp.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
                 var skLine =_sketchManager.SW_CreateCenterLine(sPoint.ToVector3(), ePoint.ToVector3());
 
                 return new SketchLine(skLine, ActiveSketch);
@@ -370,7 +370,7 @@ namespace SW_API
             try
             {
                 var temp3DPoint = _document.MathUtility.ToMathPointSafe(center3d);
-                var skPoint = temp3DPoint.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
+                var skPoint = temp3DPoint.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
                 var skCircle = _sketchManager.SW_CreateCircleByRadius(skPoint.ToVector3(), radius);
 
                 return new SketchArc(skCircle, ActiveSketch);
@@ -407,8 +407,8 @@ namespace SW_API
             {
                 var tempCenter = _document.MathUtility.ToMathPointSafe(center);
                 var tempCircle = _document.MathUtility.ToMathPointSafe(circlePoint);
-                var skCenter = tempCenter.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
-                var skCircle = tempCircle.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
+                var skCenter = tempCenter.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
+                var skCircle = tempCircle.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
 
                 //get the points according to an active sketch
 
@@ -451,9 +451,9 @@ namespace SW_API
                 var tempCenter = _document.MathUtility.ToMathPointSafe(center);
                 var tempStart = _document.MathUtility.ToMathPointSafe(start);
                 var tempEnd = _document.MathUtility.ToMathPointSafe(end);
-                var skCenter = tempCenter.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
-                var skStart = tempStart.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
-                var skEnd = tempEnd.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
+                var skCenter = tempCenter.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
+                var skStart = tempStart.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
+                var skEnd = tempEnd.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
 
                 var arc = _sketchManager.SW_CreateArc(skCenter.ToVector3(), skStart.ToVector3(), skEnd.ToVector3(), direction);
 
@@ -480,9 +480,9 @@ namespace SW_API
                 var temp1 = _document.MathUtility.ToMathPointSafe(p1);
                 var temp2 = _document.MathUtility.ToMathPointSafe(p2);
                 var temp3 = _document.MathUtility.ToMathPointSafe(p3);
-                var skP1 = temp1.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
-                var skP2 = temp2.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
-                var skP3 = temp3.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as MathPoint;
+                var skP1 = temp1.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
+                var skP2 = temp2.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
+                var skP3 = temp3.MultiplyTransform(ActiveSketch.ModelToSketchTransform._mathTransform) as SolidWorks.Interop.sldworks.MathPoint;
 
                 return new SketchArc(_sketchManager.SW_CreatePerimeterCircle(skP1.ToVector3(), skP2.ToVector3(), skP3.ToVector3()), ActiveSketch);
             }

@@ -15,6 +15,11 @@ namespace SystemEx
             _imp = new Epicycle.Math.Geometry.Vector3(0.0, 0.0, 0.0);
         }
 
+        public Vector3(Vector3 v)
+        {
+            _imp = v._imp;
+        }
+
         public Vector3(double x, double y, double z)
         {
             _imp = new Epicycle.Math.Geometry.Vector3(x, y, z);
@@ -63,6 +68,14 @@ namespace SystemEx
 
         [XmlIgnore]
         public double Norm { get { return _imp.Norm; } }
+
+        [XmlIgnore]
+        public double Length { get { return Norm; } }
+
+        public double[] ToArray()
+        {
+            return this.ToArr3();
+        }
 
         public Vector3 Cross(Vector3 v)
         {

@@ -11,6 +11,7 @@ using SW_API.Addin;
 using Microsoft.Win32;
 using SW_API;
 using System.IO;
+using UserProgressBar = SW_API.ProgressBar;
 
 
 namespace galtaNo
@@ -188,7 +189,7 @@ namespace galtaNo
             int cmdIndex2 = cmdGroup.AddCommandItem("BarcodeEncode", -1, "Calculates barcode for current document based on rules defined by user.", "BarcodeEncode", (int)MainItems.BarcodeEncode, "RecalculateBarCodes", "EnableCalculateBarcode", 4, addinToolbarIndex);
             int cmdIndex3 = cmdGroup.AddCommandItem("BarcodeSettings", -1, "Display settings form for barcode", "BarcodeSettings", (int)MainItems.BarcodeSettings, "ShowBarcodeSettings", "EnableShowBarcodeSettings", 5, addinToolbarIndex);
             int cmdIndex4 = cmdGroup.AddCommandItem("About", -1, "Display information about caddy4sw addin for Solidworks", "About", (int)MainItems.About, "ShowAboutForm", "", 8, addinToolbarIndex);
-            cmdGroup.AddMenuItemSpacer();
+            cmdGroup.AddMenuItemSpacer(-1);
 
             cmdGroup.HasToolbar = true;
             cmdGroup.HasMenu = true;

@@ -10,7 +10,7 @@ namespace SW_API
 	/// <summary>
 	/// SolidWorks Assembly Document.
 	/// </summary>
-	public class AssemblyDocument : ModelDocument
+	public partial class AssemblyDocument : ModelDocument
 	{
 
 		#region Assembly Doc functions

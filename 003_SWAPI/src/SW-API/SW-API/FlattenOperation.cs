@@ -20,7 +20,7 @@ namespace SW_API
         public bool ensureUnsuppressed(Feature flatFeature)
         {
             var feat = flatFeature.GetFirstSubFeature();
-            _modelDoc.DeleteSelection(true);
+            _modelDoc.ClearSelection();
             while (feat != null)
             {
                 bool isSketch = feat.TypeName == "ProfileFeature";
@@ -37,7 +37,7 @@ namespace SW_API
                 flatFeature.Select(true);
             }
 
-            var selectionCount = _modelDoc.SelectionManager.GetSelectedObjectCount();
+            var selectionCount = _modelDoc.SelectionManager.GetSelectedObjectCount(-1);
             return selectionCount == 0;
         }
 

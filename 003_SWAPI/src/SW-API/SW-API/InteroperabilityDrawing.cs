@@ -237,7 +237,7 @@ namespace SW_API
         public int LineCount { get { return _jogLeader.GetLineCount(); } }
     }
 
-    public class DrawingDocument : ModelDocument
+    public partial class DrawingDocument : ModelDocument
     {
         internal DrawingDoc _drawingDoc;
 

@@ -238,7 +238,7 @@ namespace SW_API
             return isSuppressed[0];
         }
 
-        public bool Select(bool append, int mark)
+        public bool Select(bool append, int mark = 0)
         {
             try
             {

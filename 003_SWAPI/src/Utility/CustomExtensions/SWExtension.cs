@@ -202,7 +202,7 @@ namespace SW_API
         /// <param name="hiddenFeatureDims">TRUE to include hidden feature's dimensions, FALSE to not</param>
         /// <param name="usePlacemantInSketch">TRUE to use the location in the sketch to place the dimension, FALSE to not</param>
         /// <returns>Annotations that were inserted to drawing view.</returns>
-        internal static IEnumerable<Annotation> SW_InsertModalAnnotation(this DrawingDoc drawing,
+        internal static IEnumerable<SolidWorks.Interop.sldworks.Annotation> SW_InsertModalAnnotation(this DrawingDoc drawing,
                Options option, Types type, bool allViews, bool duplicataDims, bool hiddenFeatureDims, bool usePlacemantInSketch)
         {
             try
@@ -223,7 +223,7 @@ namespace SW_API
                 }
                 else
                 {
-                    return objAnnotArr.Cast<Annotation>();
+                    return objAnnotArr.Cast<SolidWorks.Interop.sldworks.Annotation>();
                 }
             }
             catch (Exception ex)
@@ -384,7 +384,7 @@ namespace SW_API
 
         #region ConfigurationManager
 
-        internal static bool SW_GetConfigurationParams(this ConfigurationManager confMgr, string confName, out string[] keys, out string[] values)
+        internal static bool SW_GetConfigurationParams(this SolidWorks.Interop.sldworks.ConfigurationManager confMgr, string confName, out string[] keys, out string[] values)
         {
             try
             {
@@ -400,7 +400,7 @@ namespace SW_API
             }
         }
 
-        internal static bool SW_SetConfigurationParams(this ConfigurationManager confMgr, string confName, ref object keys, ref object values)
+        internal static bool SW_SetConfigurationParams(this SolidWorks.Interop.sldworks.ConfigurationManager confMgr, string confName, ref object keys, ref object values)
         {
             try
             {
@@ -412,7 +412,7 @@ namespace SW_API
             }
         }
 
-        internal static Configuration SW_AddConfiguration(this ConfigurationManager confMgr, string name, string comment, string alternateName,
+        internal static SolidWorks.Interop.sldworks.Configuration SW_AddConfiguration(this SolidWorks.Interop.sldworks.ConfigurationManager confMgr, string name, string comment, string alternateName,
             int options, string parentConfigName, string description)
         {
             try
@@ -452,7 +452,7 @@ namespace SW_API
 
         #region FeatureManager
 
-        internal static RefPlane SW_InsertCoincidentRefPlane(this FeatureManager featureManager)
+        internal static SolidWorks.Interop.sldworks.RefPlane SW_InsertCoincidentRefPlane(this SolidWorks.Interop.sldworks.FeatureManager featureManager)
         {
             try
             {
@@ -464,7 +464,7 @@ namespace SW_API
                     throw new SWAPIException("FeatureManager InsertRefPlane returned null");
                 }
 
-                return (RefPlane)rPlaneObj;
+                return (SolidWorks.Interop.sldworks.RefPlane)rPlaneObj;
             }
             catch (Exception ex)
             {
@@ -483,7 +483,7 @@ namespace SW_API
         /// <param name="depthOfCut"></param>
         /// <param name="reverseDirection"></param>
         /// <returns>Feature or null if it did not create it</returns>
-        internal static SolidWorks.Interop.sldworks.Feature SW_CreateFeatureCutThin(this FeatureManager featureManager, double widthOfCut, double depthOfCut, bool reverseDirection)
+        internal static SolidWorks.Interop.sldworks.Feature SW_CreateFeatureCutThin(this SolidWorks.Interop.sldworks.FeatureManager featureManager, double widthOfCut, double depthOfCut, bool reverseDirection)
         {
             try
             {
@@ -512,7 +512,7 @@ namespace SW_API
         /// <param name="depthOfExtrusion"></param>
         /// <param name="reverseDirection"></param>
         /// <returns>Feature or null</returns>
-        internal static SolidWorks.Interop.sldworks.Feature SW_CreateFeatureCut(this FeatureManager featureManager, double depthOfExtrusion, bool reverseDirection)
+        internal static SolidWorks.Interop.sldworks.Feature SW_CreateFeatureCut(this SolidWorks.Interop.sldworks.FeatureManager featureManager, double depthOfExtrusion, bool reverseDirection)
         {
             try
             {
@@ -535,7 +535,7 @@ namespace SW_API
         /// <param name="depthOfExtrusion"></param>
         /// <param name="reverseDirection"></param>
         /// <returns>Feature or null</returns>
-        internal static SolidWorks.Interop.sldworks.Feature SW_CreateBlindExtrusion(this FeatureManager featureManager, double depthOfExtrusion, bool reverseDirection)
+        internal static SolidWorks.Interop.sldworks.Feature SW_CreateBlindExtrusion(this SolidWorks.Interop.sldworks.FeatureManager featureManager, double depthOfExtrusion, bool reverseDirection)
         {
             try
             {
@@ -556,7 +556,7 @@ namespace SW_API
         /// The feature has to be selected when pattern 
         /// method is used.  
         /// </summary>
-        internal static SolidWorks.Interop.sldworks.Feature SW_ComponentLinearPattern(this FeatureManager featureManager,
+        internal static SolidWorks.Interop.sldworks.Feature SW_ComponentLinearPattern(this SolidWorks.Interop.sldworks.FeatureManager featureManager,
             uint num1, double spacing1, uint num2 = 1, double spacing2 = 1)
         {
             try
@@ -683,7 +683,7 @@ namespace SW_API
 
         #region Configuration
 
-        internal static void SW_GetParameters(this Configuration configuration, out object keys, out object values)
+        internal static void SW_GetParameters(this SolidWorks.Interop.sldworks.Configuration configuration, out object keys, out object values)
         {
             try
             {
@@ -695,7 +695,7 @@ namespace SW_API
             }
         }
 
-        internal static void SW_SetParameters(this Configuration configuration, string[] keys, ref string[] values)
+        internal static void SW_SetParameters(this SolidWorks.Interop.sldworks.Configuration configuration, string[] keys, ref string[] values)
         {
             try
             {
@@ -709,7 +709,7 @@ namespace SW_API
             }
         }
 
-        internal static void SW_AddCustomProperty(this Configuration configuration,
+        internal static void SW_AddCustomProperty(this SolidWorks.Interop.sldworks.Configuration configuration,
             string fieldName, CustomInfoType fieldType,
             string fieldValue, CustomPropertyAddOption overwrite)
         {
@@ -768,7 +768,7 @@ namespace SW_API
         }
 
         internal static bool SW_ModifyDefinition(this SolidWorks.Interop.sldworks.Feature instance,
-            LocalLinearPatternFeatureData data, ModelDoc2 topDoc, Component2 component)
+            SolidWorks.Interop.sldworks.LocalLinearPatternFeatureData data, ModelDoc2 topDoc, Component2 component)
         {
             try
             {
@@ -888,11 +888,11 @@ namespace SW_API
 
         #region MathPoint
 
-        internal static MathPoint SW_MultiplyTransform(this MathPoint instance, MathTransform mt)
+        internal static SolidWorks.Interop.sldworks.MathPoint SW_MultiplyTransform(this SolidWorks.Interop.sldworks.MathPoint instance, MathTransform mt)
         {
             try
             {
-                var mPoint = (MathPoint)instance.MultiplyTransform(mt._mathTransform);
+                var mPoint = (SolidWorks.Interop.sldworks.MathPoint)instance.MultiplyTransform(mt._mathTransform);
                 if (mPoint == null)
                 {
                     throw new SWAPIException("SW API - MathPoint::MultiplyTransform failed!");
@@ -910,7 +910,7 @@ namespace SW_API
 
         #region MathUtility
 
-        internal static SolidWorks.Interop.sldworks.MathTransform SW_CreateTransform(this MathUtility instance, double[] transform)
+        internal static SolidWorks.Interop.sldworks.MathTransform SW_CreateTransform(this SolidWorks.Interop.sldworks.MathUtility instance, double[] transform)
         {
             try
             {
@@ -929,11 +929,11 @@ namespace SW_API
         }
 
 
-        internal static MathPoint SW_CreatePoint(this MathUtility instance, double[] point)
+        internal static SolidWorks.Interop.sldworks.MathPoint SW_CreatePoint(this SolidWorks.Interop.sldworks.MathUtility instance, double[] point)
         {
             try
             {
-                MathPoint mathPoint = (MathPoint)instance.CreatePoint(point);
+                SolidWorks.Interop.sldworks.MathPoint mathPoint = (SolidWorks.Interop.sldworks.MathPoint)instance.CreatePoint(point);
                 if (mathPoint == null)
                 {
                     throw new SWAPIException("SW API - MathTransform::CreatePoint failed!");
@@ -965,7 +965,7 @@ namespace SW_API
 
         #region SketchContour
 
-        internal static bool SW_Select(this SketchContour contour, bool append, SelectData selectData)
+        internal static bool SW_Select(this SolidWorks.Interop.sldworks.SketchContour contour, bool append, SelectData selectData)
         {
             try
             {
@@ -980,7 +980,7 @@ namespace SW_API
 
         #region SketchManager
 
-        internal static bool SW_CreateSketchPlane(this SketchManager sketchManager, swConstraintType_e relation1,
+        internal static bool SW_CreateSketchPlane(this SolidWorks.Interop.sldworks.SketchManager sketchManager, swConstraintType_e relation1,
             swConstraintType_e relation2, swConstraintType_e relation3)
         {
             try
@@ -993,7 +993,7 @@ namespace SW_API
             }
         }
 
-        internal static SolidWorks.Interop.sldworks.Sketch SW_InsertSketch(this SketchManager sketchManager)
+        internal static SolidWorks.Interop.sldworks.Sketch SW_InsertSketch(this SolidWorks.Interop.sldworks.SketchManager sketchManager)
         {
             try
             {
@@ -1006,7 +1006,7 @@ namespace SW_API
             }
         }
 
-        internal static void SW_CloseSketch(this SketchManager sketchManager)
+        internal static void SW_CloseSketch(this SolidWorks.Interop.sldworks.SketchManager sketchManager)
         {
             try
             {
@@ -1017,7 +1017,7 @@ namespace SW_API
                 throw new SWAPIException("SW_CloseSketch failed!", ex);
             }
         }
-        internal static SolidWorks.Interop.sldworks.Sketch SW_Insert3DSketch(this SketchManager sketchManager)
+        internal static SolidWorks.Interop.sldworks.Sketch SW_Insert3DSketch(this SolidWorks.Interop.sldworks.SketchManager sketchManager)
         {
             try
             {
@@ -1030,7 +1030,7 @@ namespace SW_API
             }
         }
 
-        internal static void SW_Close3DSketch(this SketchManager sketchManager)
+        internal static void SW_Close3DSketch(this SolidWorks.Interop.sldworks.SketchManager sketchManager)
         {
             try
             {
@@ -1042,7 +1042,7 @@ namespace SW_API
             }
         }
 
-        internal static SketchPoint SW_CreatePoint(this SketchManager sketchManager, Vector3 point)
+        internal static SolidWorks.Interop.sldworks.SketchPoint SW_CreatePoint(this SolidWorks.Interop.sldworks.SketchManager sketchManager, Vector3 point)
         {
             try
             {
@@ -1054,11 +1054,11 @@ namespace SW_API
             }
         }
 
-        internal static SketchLine SW_CreateLine(this SketchManager sketchManager, Vector3 startPoint, Vector3 endPoint)
+        internal static SolidWorks.Interop.sldworks.SketchLine SW_CreateLine(this SolidWorks.Interop.sldworks.SketchManager sketchManager, Vector3 startPoint, Vector3 endPoint)
         {
             try
             {
-                return sketchManager.CreateLine(startPoint.X, startPoint.Y, startPoint.Z, endPoint.X, endPoint.Y, endPoint.Z) as SketchLine;
+                return sketchManager.CreateLine(startPoint.X, startPoint.Y, startPoint.Z, endPoint.X, endPoint.Y, endPoint.Z) as SolidWorks.Interop.sldworks.SketchLine;
             }
             catch (Exception ex)
             {
@@ -1066,7 +1066,7 @@ namespace SW_API
             }
         }
 
-        internal static SketchLine SW_CreateCenterLine(this SketchManager sketchManager, Vector3 startPoint, Vector3 endPoint)
+        internal static SolidWorks.Interop.sldworks.SketchLine SW_CreateCenterLine(this SolidWorks.Interop.sldworks.SketchManager sketchManager, Vector3 startPoint, Vector3 endPoint)
         {
             try
             {
@@ -1081,7 +1081,7 @@ namespace SW_API
                     throw new SWAPIException("Result sketch segment type is not sketch line!");
                 }
 
-                return sketchSegment as SketchLine;
+                return sketchSegment as SolidWorks.Interop.sldworks.SketchLine;
             }
             catch (Exception ex)
             {
@@ -1089,12 +1089,12 @@ namespace SW_API
             }
         }
 
-        internal static SketchArc SW_CreatePerimeterCircle(this SketchManager sketchManager, Vector3 p1, Vector3 p2, Vector3 p3)
+        internal static SolidWorks.Interop.sldworks.SketchArc SW_CreatePerimeterCircle(this SolidWorks.Interop.sldworks.SketchManager sketchManager, Vector3 p1, Vector3 p2, Vector3 p3)
         {
             try
             {
                 // CreatePerimeterCircle returns sketch segment type that is sketch arc
-                return sketchManager.PerimeterCircle(p1.X, p1.Y, p2.X, p2.Y, p3.X, p3.Y) as SketchArc;
+                return sketchManager.PerimeterCircle(p1.X, p1.Y, p2.X, p2.Y, p3.X, p3.Y) as SolidWorks.Interop.sldworks.SketchArc;
             }
             catch (Exception ex)
             {
@@ -1102,12 +1102,12 @@ namespace SW_API
             }
         }
 
-        internal static SketchArc SW_CreateCircleByRadius(this SketchManager sketchManager, Vector3 center, double radius)
+        internal static SolidWorks.Interop.sldworks.SketchArc SW_CreateCircleByRadius(this SolidWorks.Interop.sldworks.SketchManager sketchManager, Vector3 center, double radius)
         {
             try
             {
-                SketchArc arc = sketchManager.CreateCircleByRadius(
-                    center.X, center.Y, center.Z, radius) as SketchArc;
+                SolidWorks.Interop.sldworks.SketchArc arc = sketchManager.CreateCircleByRadius(
+                    center.X, center.Y, center.Z, radius) as SolidWorks.Interop.sldworks.SketchArc;
                 if (arc == null)
                 {
                     throw new SWAPIException($"Failed to create circly by radious: {center} {radius}");
@@ -1120,25 +1120,25 @@ namespace SW_API
             }
         }
 
-        internal static SketchArc SW_CreateCircle(this SketchManager sketchManager, Vector3 center, Vector3 circlePoint)
+        internal static SolidWorks.Interop.sldworks.SketchArc SW_CreateCircle(this SolidWorks.Interop.sldworks.SketchManager sketchManager, Vector3 center, Vector3 circlePoint)
         {
             try
             {
                 return sketchManager.CreateCircle(
-                    center.X, center.Y, center.Z, circlePoint.X, circlePoint.Y, circlePoint.Z) as SketchArc;
+                    center.X, center.Y, center.Z, circlePoint.X, circlePoint.Y, circlePoint.Z) as SolidWorks.Interop.sldworks.SketchArc;
             }
             catch (Exception ex)
             {
                 throw new SWAPIException("SW_CreateCircle failed!", ex);
             }
         }
-        internal static SketchArc SW_CreateArc(this SketchManager sketchManager, Vector3 center, Vector3 start, Vector3 end, short direction)
+        internal static SolidWorks.Interop.sldworks.SketchArc SW_CreateArc(this SolidWorks.Interop.sldworks.SketchManager sketchManager, Vector3 center, Vector3 start, Vector3 end, short direction)
         {
             try
             {
                 return sketchManager.CreateArc(center.X, center.Y, center.Z,
                     start.X, start.Y, start.Z,
-                    end.X, end.Y, end.Z, direction) as SketchArc;
+                    end.X, end.Y, end.Z, direction) as SolidWorks.Interop.sldworks.SketchArc;
             }
             catch (Exception ex)
             {
@@ -1149,7 +1149,7 @@ namespace SW_API
 
         #region SketchPoint
 
-        internal static int[] SW_GetID(this SketchPoint sketchPoint)
+        internal static int[] SW_GetID(this SolidWorks.Interop.sldworks.SketchPoint sketchPoint)
         {
             try
             {
@@ -1162,7 +1162,7 @@ namespace SW_API
             }
         }
 
-        internal static bool SW_Select(this SketchPoint sketchPoint, bool append, SelectData selectData)
+        internal static bool SW_Select(this SolidWorks.Interop.sldworks.SketchPoint sketchPoint, bool append, SelectData selectData)
         {
             try
             {
@@ -1177,7 +1177,7 @@ namespace SW_API
 
         #region SketchSegment
 
-        internal static int[] SW_GetID(this SketchSegment sketchSegment)
+        internal static int[] SW_GetID(this SolidWorks.Interop.sldworks.SketchSegment sketchSegment)
         {
             try
             {
@@ -1190,7 +1190,7 @@ namespace SW_API
             }
         }
 
-        internal static bool SW_Select(this SketchSegment sketchSegment, bool append, SelectData selectData)
+        internal static bool SW_Select(this SolidWorks.Interop.sldworks.SketchSegment sketchSegment, bool append, SelectData selectData)
         {
             try
             {
@@ -1218,14 +1218,14 @@ namespace SW_API
             }
         }
 
-        internal static SketchContour SW_GetSketchContour(this SolidWorks.Interop.sldworks.Sketch sketch, string ssUniqueId)
+        internal static SolidWorks.Interop.sldworks.SketchContour SW_GetSketchContour(this SolidWorks.Interop.sldworks.Sketch sketch, string ssUniqueId)
         {
             try
             {
                 var nm = (sketch as SolidWorks.Interop.sldworks.Feature).Name;
-                foreach (SketchContour skContour in sketch.GetSketchContours())
+                foreach (SolidWorks.Interop.sldworks.SketchContour skContour in sketch.GetSketchContours())
                 {
-                    foreach (SketchSegment skSketchSegment in skContour.GetSketchSegments())
+                    foreach (SolidWorks.Interop.sldworks.SketchSegment skSketchSegment in skContour.GetSketchSegments())
                     {
                         int[] ids = skSketchSegment.GetID();
                         var sketchSegType = string.Empty;
@@ -1330,24 +1330,24 @@ namespace SW_API
             }
         }
 
-        internal static DisplayDimension SW_AddDimension(this ModelDocument modelDoc, Vector3 pos, DimensionType dimensionType)
+        internal static SolidWorks.Interop.sldworks.DisplayDimension SW_AddDimension(this ModelDocument modelDoc, Vector3 pos, DimensionType dimensionType)
         {
             bool isInputDimEnabled = false;
             try
             {
                 isInputDimEnabled = modelDoc.SWInstance.GetUserPreferenceToggle(swUserPreferenceToggle_e.swInputDimValOnCreate);
                 modelDoc.SWInstance.SetUserPreferenceToggle(swUserPreferenceToggle_e.swInputDimValOnCreate, false);
-                DisplayDimension dim;
+                SolidWorks.Interop.sldworks.DisplayDimension dim;
                 switch (dimensionType)
                 {
                     case DimensionType.HorLinearDimension:
-                        dim = (DisplayDimension)modelDoc._modelDoc.AddHorizontalDimension2(pos.X, pos.Y, pos.Z);
+                        dim = (SolidWorks.Interop.sldworks.DisplayDimension)modelDoc._modelDoc.AddHorizontalDimension2(pos.X, pos.Y, pos.Z);
                         break;
                     case DimensionType.VertLinearDimension:
-                        dim = (DisplayDimension)modelDoc._modelDoc.AddVerticalDimension2(pos.X, pos.Y, pos.Z);
+                        dim = (SolidWorks.Interop.sldworks.DisplayDimension)modelDoc._modelDoc.AddVerticalDimension2(pos.X, pos.Y, pos.Z);
                         break;
                     default:
-                        dim = (DisplayDimension)modelDoc._modelDoc.AddDimension2(pos.X, pos.Y, pos.Z);
+                        dim = (SolidWorks.Interop.sldworks.DisplayDimension)modelDoc._modelDoc.AddDimension2(pos.X, pos.Y, pos.Z);
                         break;
                 }
 
@@ -1367,11 +1367,11 @@ namespace SW_API
             }
         }
 
-        internal static Note SW_InsertNote(this ModelDoc2 modelDoc, string text)
+        internal static SolidWorks.Interop.sldworks.Note SW_InsertNote(this ModelDoc2 modelDoc, string text)
         {
             try
             {
-                var note = (Note)modelDoc.InsertNote(text);
+                var note = (SolidWorks.Interop.sldworks.Note)modelDoc.InsertNote(text);
                 if (note == null)
                 {
                     throw new SWAPIException("Insert note failed!");
@@ -1547,7 +1547,7 @@ namespace SW_API
             }
         }
 
-        internal static SketchManager SW_GetSketchManager(this ModelDoc2 modelDoc)
+        internal static SolidWorks.Interop.sldworks.SketchManager SW_GetSketchManager(this ModelDoc2 modelDoc)
         {
             try
             {
@@ -1559,7 +1559,7 @@ namespace SW_API
             }
         }
 
-        internal static FeatureManager SW_GetFeatureManager(this ModelDoc2 modelDoc)
+        internal static SolidWorks.Interop.sldworks.FeatureManager SW_GetFeatureManager(this ModelDoc2 modelDoc)
         {
             try
             {
@@ -1583,7 +1583,7 @@ namespace SW_API
             }
         }
 
-        internal static ConfigurationManager SW_GetConfigurationManager(this ModelDoc2 modelDoc)
+        internal static SolidWorks.Interop.sldworks.ConfigurationManager SW_GetConfigurationManager(this ModelDoc2 modelDoc)
         {
             try
             {
@@ -1607,11 +1607,11 @@ namespace SW_API
             }
         }
 
-        internal static Configuration SW_AddConfiguration(this ModelDoc2 modelDoc, string configurationName)
+        internal static SolidWorks.Interop.sldworks.Configuration SW_AddConfiguration(this ModelDoc2 modelDoc, string configurationName)
         {
             try
             {
-                return (Configuration)modelDoc.AddConfiguration3(
+                return (SolidWorks.Interop.sldworks.Configuration)modelDoc.AddConfiguration3(
                                    configurationName, "", "",
                                    4);
             }
@@ -1856,11 +1856,11 @@ namespace SW_API
             }
         }
 
-        internal static MathUtility SW_GetMathUtility(this SolidWorks.Interop.sldworks.SldWorks instance)
+        internal static SolidWorks.Interop.sldworks.MathUtility SW_GetMathUtility(this SolidWorks.Interop.sldworks.SldWorks instance)
         {
             try
             {
-                return instance.GetMathUtility() as MathUtility;
+                return instance.GetMathUtility() as SolidWorks.Interop.sldworks.MathUtility;
             }
             catch (Exception ex)
             {
@@ -1873,22 +1873,22 @@ namespace SW_API
         #endregion SW_API_Extensions
 
         #region Framework_Extensions
-        internal static double[] ToDoubleArray(this SketchPoint skPoint)
+        internal static double[] ToDoubleArray(this SolidWorks.Interop.sldworks.SketchPoint skPoint)
         {
             return new double[3] { skPoint.X, skPoint.Y, skPoint.Z };
         }
 
-        internal static Vector3 ToVector3(this MathPoint mp)
+        internal static Vector3 ToVector3(this SolidWorks.Interop.sldworks.MathPoint mp)
         {
             return new Vector3(mp.ArrayData[0], mp.ArrayData[1], mp.ArrayData[2]);
         }
 
-        internal static Vector3 ToVector3(this MathVector mv)
+        internal static Vector3 ToVector3(this SolidWorks.Interop.sldworks.MathVector mv)
         {
             return new Vector3(mv.ArrayData[0], mv.ArrayData[1], mv.ArrayData[2]);
         }
 
-        internal static Vector3 ToVector3(this SketchPoint sp)
+        internal static Vector3 ToVector3(this SolidWorks.Interop.sldworks.SketchPoint sp)
         {
             return new Vector3(sp.X, sp.Y, sp.Z);
         }
@@ -1909,7 +1909,7 @@ namespace SW_API
             return sketch.ModelToSketchTransformSafe().Inverse() as SolidWorks.Interop.sldworks.MathTransform;
         }
 
-        internal static SolidWorks.Interop.sldworks.Sketch SketchSafe(this SketchPoint skPoint)
+        internal static SolidWorks.Interop.sldworks.Sketch SketchSafe(this SolidWorks.Interop.sldworks.SketchPoint skPoint)
         {
             var sketch = skPoint.GetSketch();
             if (sketch == null)

@@ -4,13 +4,11 @@ namespace SolidWorks.Interop.sldworks
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 
-    [TypeIdentifier("83A33D31-27C5-11CE-BFD4-00400513BB57", "SolidWorks.Interop.sldworks.DSldWorksEvents_FileOpenPostNotifyEventHandler")]
     public delegate int DSldWorksEvents_FileOpenPostNotifyEventHandler([MarshalAs(UnmanagedType.BStr)] string FileName);
 
-    [TypeIdentifier("83A33D31-27C5-11CE-BFD4-00400513BB57", "SolidWorks.Interop.sldworks.DSldWorksEvents_OnIdleNotifyEventHandler")]
     public delegate int DSldWorksEvents_OnIdleNotifyEventHandler();
 
-    [ComImport, TypeIdentifier, Guid("3A075BFD-9962-4431-8321-7AF4903C55AD")]
+    [ComImport, Guid("3A075BFD-9962-4431-8321-7AF4903C55AD")]
     public interface IBody2
     {
         [return: MarshalAs(UnmanagedType.IDispatch)]
@@ -51,7 +49,7 @@ namespace SolidWorks.Interop.sldworks
         bool HasMaterialPropertyValues();
     }
 
-    [ComImport, TypeIdentifier, Guid("263F0FF6-4C7E-477A-B0AE-49EE41E43351")]
+    [ComImport, Guid("263F0FF6-4C7E-477A-B0AE-49EE41E43351")]
     public interface IDecal
     {
         [DispId(1)]
@@ -70,7 +68,7 @@ namespace SolidWorks.Interop.sldworks
         int IGetMaskExcludedColors([In] int Count);
     }
 
-    [ComImport, Guid("83A33D65-27C5-11CE-BFD4-00400513BB57"), TypeIdentifier]
+    [ComImport, Guid("83A33D65-27C5-11CE-BFD4-00400513BB57")]
     public interface IEntity
     {
         [DispId(0x10008)]
@@ -86,7 +84,7 @@ namespace SolidWorks.Interop.sldworks
         bool Select4([In] bool Append, [MarshalAs(UnmanagedType.Interface), In] SelectData Data);
     }
 
-    [ComImport, Guid("9EEB4DE9-AC14-4A80-B484-7E41AF41B56C"), TypeIdentifier]
+    [ComImport, Guid("9EEB4DE9-AC14-4A80-B484-7E41AF41B56C")]
     public interface ILight
     {
         [DispId(1)]

@@ -125,6 +125,11 @@ namespace SW_API
             return SWInstance.IsSame(_modelDoc, (obj as ModelDocument)?._modelDoc);
         }
 
+        public override int GetHashCode()
+        {
+            return _modelDoc?.GetHashCode() ?? 0;
+        }
+
         /// <summary>
         /// ModelDocument的抽象构造函数
         /// </summary>

@@ -185,7 +185,7 @@ namespace SW_API
                 var selectData3 = Document.SelectionManager.CreateSelectDataWithMark(2);
                 third.Select(true, selectData3);
 
-                SWFeature refPlane = SWExtension.SW_InsertCoincidentRefPlane(this._featureManager);
+                var refPlane = SWExtension.SW_InsertCoincidentRefPlane(this._featureManager);
                 return new RefPlane(refPlane, _document.SWInstance);
             }
             catch (Exception e)
@@ -295,16 +295,16 @@ namespace SW_API
 
             Document.SketchManager.Close3DSketch();
 
-            SWSelectData sel1 = Document.SelectionManager.CreateSelectDataWithMark(2);
+            var sel1 = Document.SelectionManager.CreateSelectDataWithMark(2);
             line1.Select(false, sel1);
 
             if (count2 > 1)
             {
-                SWSelectData sel2 = Document.SelectionManager.CreateSelectDataWithMark(4);
+                var sel2 = Document.SelectionManager.CreateSelectDataWithMark(4);
                 line2.Select(true, sel2);
             }
 
-            SWSelectData sel = Document.SelectionManager.CreateSelectDataWithMark(1);
+            var sel = Document.SelectionManager.CreateSelectDataWithMark(1);
             component.Select(true, sel);
 
             SWFeature feature = SWExtension.SW_ComponentLinearPattern(this._featureManager, count1, dir1Length, count2 ?? 1, dir2Length);
