@@ -207,14 +207,12 @@ namespace SolidWorksTools.File
     {
         readonly List<string> _files = new List<string>();
 
-        /// <summary>The file of the image, or null when the assembly has no such resource (no icon).</summary>
+        /// <summary>Writes the embedded image to a file and returns its path.</summary>
         public string CreateFileFromResourceBitmap(string BitmapName, Assembly Assembly)
         {
             string file = Path.Combine(Path.GetTempPath(), BitmapName);
             using (var resource = Assembly.GetManifestResourceStream(BitmapName))
             {
-                if (resource == null)
-                    return null;
                 using (var output = System.IO.File.Create(file))
                     resource.CopyTo(output);
             }

@@ -169,13 +169,13 @@ namespace SolidWorks.Interop.sldworks
     /// <summary>A dimension named like "D1@Sketch1": a value in system units (metres, radians), which configurations may override.</summary>
     public class Dimension
     {
-        readonly Dictionary<string, double> _values = new Dictionary<string, double>();
+        internal readonly Dictionary<string, double> Values = new Dictionary<string, double>();
         internal readonly ModelDoc2 Doc;
-        double _value;
+        internal double Value;
 
         internal Dimension(ModelDoc2 doc, string name, string ownerName, double systemValue, bool isAngle)
         {
-            Doc = doc; Name = name; OwnerName = ownerName; _value = systemValue; IsAngle = isAngle;
+            Doc = doc; Name = name; OwnerName = ownerName; Value = systemValue; IsAngle = isAngle;
         }
 
         public string Name { get; set; }
@@ -186,7 +186,7 @@ namespace SolidWorks.Interop.sldworks
         /// <summary>System units per user unit: the document's length unit, or 1 for angles.</summary>
         double Factor => IsAngle ? 1 : Doc.LengthUnitFactor();
 
-        internal double GetSystemValue(string configuration) => _values.TryGetValue(configuration, out var v) ? v : _value;
+        internal double GetSystemValue(string configuration) => Values.TryGetValue(configuration, out var v) ? v : Value;
 
         /// <summary>The value in this, all or the named configurations.</summary>
         double[] SystemValues(int option, object configNames) =>
@@ -201,9 +201,9 @@ namespace SolidWorks.Interop.sldworks
         public int SetValue3(double value, int option, object configNames)
         {
             double system = value * Factor;
-            if (option == (int)swconst.swSetValueInConfiguration_e.swSetValue_InAllConfigurations) { _values.Clear(); _value = system; }
-            else if (option == (int)swconst.swSetValueInConfiguration_e.swSetValue_InSpecificConfigurations) foreach (var n in (string[])configNames) _values[n] = system;
-            else _values[Doc.Active.Name] = system;
+            if (option == (int)swconst.swSetValueInConfiguration_e.swSetValue_InAllConfigurations) { Values.Clear(); Value = system; }
+            else if (option == (int)swconst.swSetValueInConfiguration_e.swSetValue_InSpecificConfigurations) foreach (var n in (string[])configNames) Values[n] = system;
+            else Values[Doc.Active.Name] = system;
             Doc.Changed();
             Doc.NeedsRebuild = true;
             return 0;

@@ -17,6 +17,7 @@ namespace SolidWorks.Interop.sldworks
         internal readonly Dictionary<Tuple<object, string>, AppearanceSetting> Appearances = new Dictionary<Tuple<object, string>, AppearanceSetting>();
         internal readonly Dictionary<string, double[]> NamedViews = new Dictionary<string, double[]>();
         internal readonly List<string> Storages = new List<string>();
+        internal readonly List<Parameter> Parameters = new List<Parameter>();
         internal List<Light> Lights = new List<Light>
         {
             new Light(0, "Ambient", "Ambient") { Values = { [0] = 1, [1] = 0.25, [2] = 1, [3] = 1, [4] = 1 } },
@@ -123,6 +124,7 @@ namespace SolidWorks.Interop.sldworks
         {
             if (type == "DESIGNTABLE" && name == "Design Table") found = DesignTable;
             else if (this is DrawingDoc drawing && type == "SHEET") found = drawing[name];
+            else if (type == "DIMENSION") found = AllFeatures().SelectMany(f => f.DisplayDimensions).Cast<DisplayDimension>().FirstOrDefault(d => d.GetNameForSelection() == name);
             else if (this is DrawingDoc d && type == "DRAWINGVIEW") found = d.Sheets.SelectMany(s => s.Views).FirstOrDefault(v => v.Name == name);
         }
 

@@ -144,7 +144,7 @@ namespace SolidWorks.Interop.sldworks
         internal double[] Normal => Geometry.Cross(XAxis, YAxis);
         /// <summary>Plane (sketch) coordinates to model coordinates.</summary>
         public MathTransform Transform => new MathTransform(XAxis.Concat(YAxis).Concat(Normal).Concat(Origin).Concat(new double[] { 1, 0, 0, 0 }).ToArray());
-        public object CornerPoints => new[] { new[] { -1, -1 }, new[] { 1, -1 }, new[] { 1, 1 }, new[] { -1, 1 } }
+        public object CornerPoints => new[] { new[] { -1, -1 }, new[] { -1, 1 }, new[] { 1, 1 }, new[] { 1, -1 } }
             .Select(c => (object)new MathPoint(Geometry.Add(Origin, Geometry.Add(Geometry.Scale(XAxis, c[0] * Size), Geometry.Scale(YAxis, c[1] * Size))))).ToArray();
     }
 

@@ -60,6 +60,7 @@ namespace SolidWorks.Interop.sldworks
             AddFeature(new Feature(this, "Origin", "OriginProfileFeature"));
             if (this is AssemblyDoc)
                 AddFeature(new Feature(this, "Mates", "MateGroup"));
+            AddFeature(EnvFolder());
         }
 
         internal int NewId() => ++_lastId;
@@ -106,7 +107,7 @@ namespace SolidWorks.Interop.sldworks
         {
             object found = null;
             FindObject(Name, "DIMENSION", ref found);
-            return found is DisplayDimension d ? d.GetDimension2(0) : found;
+            return found is DisplayDimension d ? d.GetDimension2(0) : found ?? Parameters.FirstOrDefault(p => p.Name == Name);
         }
         public string GetEntityName(object Entity) => (Entity as Entity)?.ModelName ?? "";
 
@@ -270,15 +271,15 @@ namespace SolidWorks.Interop.sldworks
                     return e;
                 }));
             }
-            x.Add(f.Subs.Select(FeatureXml));
+            if (f.TypeName != "EnvFolder")
+                x.Add(f.Subs.Select(FeatureXml));
             return x;
         }
 
         partial void LoadModel(XElement root)
         {
-            if (!root.Elements("Feature").Any())
-                return;
-            _tree = new List<Feature>();
+            if (root.Elements("Feature").Any())
+                _tree = new List<Feature>();
             var byId = new Dictionary<int, Feature>();
             var parents = new List<(Feature, string)>();
             Feature Read(XElement x, Feature owner)
@@ -290,6 +291,7 @@ namespace SolidWorks.Interop.sldworks
                     : type == "SolidBodyFolder" ? new BodyFolder(this, name)
                     : type == "FlatPatternFolder" ? new FlatPatternFolder(this, name)
                     : type == "SheetMetalFolder" ? new SheetMetalFolder(this, name)
+                    : type == "EnvFolder" ? EnvFolder()
                     : type.StartsWith("Mate") && type != "MateGroup" ? new Mate2(this, name) { TypeName = type }
                     : new Feature(this, name, type);
                 f.Id = (int?)x.Attribute("id") ?? f.Id;
@@ -327,7 +329,7 @@ namespace SolidWorks.Interop.sldworks
                 f.Subs.AddRange(x.Elements("Feature").Select(c => Read(c, f)));
                 return f;
             }
-            _tree.AddRange(root.Elements("Feature").Select(x => Read(x, null)));
+            _tree?.AddRange(root.Elements("Feature").Select(x => Read(x, null)));
             foreach (var (f, ids) in parents)
                 f.Parents.AddRange(ids.Split(' ').Select(i => byId[int.Parse(i)]));
             foreach (var x in root.Elements("Body"))

@@ -49,7 +49,7 @@ namespace SW_API.DocumentManager
                 }
 
                 Type type = Type.GetTypeFromCLSID(new Guid("00AB5D8D-2B8F-416B-9761-92FACC8872BE"));
-                SwDMClassFactory dmClassFactory = (SwDMClassFactory)Activator.CreateInstance(type);
+                SwDMClassFactory dmClassFactory = new SwDMClassFactory();
                 SwDMApplication2 dmApp = dmClassFactory.GetApplication(license_key) as SwDMApplication2;
                 
                 SwDmDocumentOpenError nRetVal = SwDmDocumentOpenError.swDmDocumentOpenErrorNone;

@@ -497,7 +497,7 @@ namespace SW_API
                 {
                     return null;
                 }
-                return Activator.CreateInstance(typeof(T), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { specificFeatureData }, null) as T;
+                return Activator.CreateInstance(typeof(T), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { specificFeatureData, _swInstance }, null) as T;
             }
             catch (Exception ex)
             {

@@ -84,7 +84,7 @@ namespace SW_API
 
         public static void cleanLogs()
         {
-            var uiLog = NLog.LogManager.Configuration.FindTargetByName("textBoxLog") as NLog.Windows.Forms.RichTextBoxTarget;
+            var uiLog = NLog.LogManager.Configuration.FindTargetByName("logUI") as NLog.Windows.Forms.RichTextBoxTarget;
             if (uiLog != null)
             {
                 uiLog.Dispose();
