@@ -18,17 +18,21 @@ namespace Tests
         {
             var seen = Application.OpenForms.Cast<Form>().ToList();
             var next = 0;
+            Exception failure = null;
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !seen.Contains(f));
                 if (form == null || next >= answers.Length) return;
                 seen.Add(form);
-                answers[next++](form);
+                // A failed answer closes its form, so that the call ends and the failure is reported instead of hanging.
+                try { answers[next++](form); }
+                catch (Exception ex) { failure = failure ?? ex; form.Close(); }
             };
             timer.Start();
             try { call(); }
             finally { timer.Dispose(); }
+            if (failure != null) throw new InvalidOperationException("A form's answer failed.", failure);
             if (next < answers.Length) throw new InvalidOperationException($"Only {next} of {answers.Length} forms were shown.");
         }
 
