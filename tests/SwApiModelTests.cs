@@ -140,10 +140,13 @@ namespace Tests
             Assert.IsType<Extrude>(fm.CreateBlindExtrusion(sketch, null, new Vector3(0, 0, 0.02)));
             Assert.Equal(new[] { 0, 0, 0, 0.1, 0.05, 0.02 }, doc.GetAllSolidBodies().Single().BodyBox);
 
+            doc.SketchManager.Create3DSketch();
+            var direction = doc.SketchManager.CreateLine(new Vector3(0, 0, 0), new Vector3(0, 0, 1), false);
+            doc.SketchManager.Close3DSketch();
             var cut = doc.SketchManager.Create2DSketch(doc.FrontPlane);
             Rectangle(doc.SketchManager, 0.01, 0.01, 0.02, 0.02);
             doc.SketchManager.Close2DSketch();
-            Assert.IsType<Cut>(fm.CreateBlindCut(cut, 0.005, false));
+            Assert.IsType<Cut>(fm.CreateBlindCut(cut, 0.005, false, direction));
             var thin = doc.SketchManager.Create2DSketch(doc.FrontPlane);
             doc.SketchManager.CreateLine(0.05, 0.01, 0, 0.05, 0.04, 0);
             doc.SketchManager.Close2DSketch();

@@ -117,8 +117,13 @@ namespace SolidWorks.Interop.sldworks
         internal static bool SelectObject(object item, bool append, SelectData data) =>
             (data?.Manager ?? (item as Entity)?.Doc.SelectionManager)?.Select(item, append, data) ?? false;
 
-        bool SetSuppression(int action) =>
-            SelectionManager.Selected(-1).OfType<Feature>().ToList().Select(f => f.SetSuppression2(action, (int)swInConfigurationOpts_e.swThisConfiguration, null)).Count() > 0;
+        /// <summary>Suppresses or unsuppresses the selected features; the rebuild that follows clears the selection.</summary>
+        bool SetSuppression(int action)
+        {
+            var done = SelectionManager.Selected(-1).OfType<Feature>().ToList().Select(f => f.SetSuppression2(action, (int)swInConfigurationOpts_e.swThisConfiguration, null)).Count() > 0;
+            SelectionManager.Items.Clear();
+            return done;
+        }
         public bool EditSuppress2() => SetSuppression((int)swFeatureSuppressionAction_e.swSuppressFeature);
         public bool EditUnsuppress2() => SetSuppression((int)swFeatureSuppressionAction_e.swUnSuppressFeature);
         public void EditDelete() => Extension.DeleteSelection2((int)swDeleteSelectionOptions_e.swDelete_Absorbed);

@@ -20,7 +20,7 @@ namespace SW_API
         public bool ensureUnsuppressed(Feature flatFeature)
         {
             var feat = flatFeature.GetFirstSubFeature();
-            _modelDoc.ClearSelection();
+            _modelDoc.DeleteSelection(true);
             while (feat != null)
             {
                 bool isSketch = feat.TypeName == "ProfileFeature";

@@ -335,7 +335,7 @@ namespace SW_API
                 if (cutDirection != null)
                 {
                     selData.Mark = 16;
-                    cutDirection.Select(false, selData);
+                    cutDirection.Select(true, selData);
                 }
 
                 SWFeature feature = SWExtension.SW_CreateFeatureCut(this._featureManager, depthOfCut, reverseDirection);
@@ -374,7 +374,7 @@ namespace SW_API
                 if (cutDirection != null)
                 {
                     selData.Mark = 16;
-                    cutDirection.Select(false, selData);
+                    cutDirection.Select(true, selData);
                 }
                 SWFeature feature = SWExtension.SW_CreateFeatureCutThin(this._featureManager, widthOfCut, depthOfCut, reverseDirection);
                 if (feature == null)
