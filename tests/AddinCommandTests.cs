@@ -10,6 +10,10 @@ namespace Tests
 {
     public class AddinCommandTests
     {
+        // Mono's file dialog hangs when the folder it showed last (kept in ~/.mono/mwf_config) is gone: start it afresh.
+        static AddinCommandTests() =>
+            File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".mono", "mwf_config"));
+
         /// <summary>Runs a command, answers the forms before its message box, and returns the message.</summary>
         static string Message(Action command, params Action<Form>[] before)
         {

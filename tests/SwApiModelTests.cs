@@ -293,6 +293,10 @@ namespace Tests
             Assert.False(pattern.IsSuppressed() || pattern.GetFirstSubFeature().IsSuppressed());
             flatten.SelectFlatPatterns(0);
             Assert.Equal(1, doc.GetSelectedObjectCount(0));
+
+            Assert.Equal(2, doc._modelDoc.SW_GetBendState()); // flattened
+            doc._modelDoc.SW_SetBendState(3); // folded
+            Assert.True(pattern.IsSuppressed());
         }
-}
+    }
 }
