@@ -172,6 +172,5 @@ namespace SolidWorks.Interop.sldworks
             set { _visible = value; Owner.Changed(); }
         }
 
-        public bool IsFixed() => Fixed;
     }
 }

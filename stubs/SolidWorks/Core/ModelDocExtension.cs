@@ -95,8 +95,6 @@ namespace SolidWorks.Interop.sldworks
             return true;
         }
 
-        public double GetUserPreferenceDouble(int UserPreferenceValue, int UserPreferenceOption) =>
-            _doubles.TryGetValue(Tuple.Create(UserPreferenceValue, UserPreferenceOption), out double v) ? v : 0;
 
         public bool SetUserPreferenceDouble(int UserPreferenceValue, int UserPreferenceOption, double Value)
         {

@@ -146,11 +146,6 @@ namespace SolidWorks.Interop.sldworks
             return Documents.Count == 0;
         }
 
-        public void ExitApp()
-        {
-            CloseAllDocuments(true);
-            DestroyNotify?.Invoke();
-        }
 
         public int IsSame(object Object1, object Object2) =>
             (int)(Equals(Object1, Object2) ? swObjectEquality_e.swObjectSame : swObjectEquality_e.swObjectNotSame);

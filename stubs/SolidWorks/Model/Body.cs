@@ -99,11 +99,6 @@ namespace SolidWorks.Interop.sldworks
         double Extent(int k) => Box[k + 3] - Box[k];
 
         public int GetFaceId() => Id;
-        public bool SetFaceId(int Id)
-        {
-            this.Id = Id;
-            return true;
-        }
         public double[] MaterialPropertyValues { get; set; }
         public string MaterialIdName { get; set; } = "";
         public string MaterialUserName { get; set; } = "";
@@ -153,7 +148,6 @@ namespace SolidWorks.Interop.sldworks
     public class Vertex : Entity
     {
         internal double[] Point;
-        public object GetPoint() => Point.Clone();
     }
 
     /// <summary>The plane of a face, as a degree-1 B-spline through its four corners.</summary>
@@ -161,8 +155,6 @@ namespace SolidWorks.Interop.sldworks
     {
         readonly Face2 _face;
         internal Surface(Face2 face) { _face = face; }
-        public bool IsPlane() => true;
-        public object PlaneParams => _face.Normal.Concat(_face.Corner(0, 0)).ToArray();
         public object Parameterization2() => new SurfaceParameterizationData();
         public BSurfParamData GetBSurfParams3(bool WantRational, bool ForceNonPeriodic, object Parameterization, double Tolerance, out bool IsRational)
         {

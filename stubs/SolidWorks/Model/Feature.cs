@@ -51,7 +51,6 @@ namespace SolidWorks.Interop.sldworks
         public int Visible => (int)(Hidden ? swVisibilityState_e.swVisibilityStateHide : swVisibilityState_e.swVisibilityStateShown);
         public int GetID() => Id;
         public string GetTypeName2() => TypeName;
-        public string GetTypeName() => TypeName;
         public Feature GetOwnerFeature() => Owner;
         public bool HasMaterialPropertyValues() => MaterialValues != null;
         public object GetParents() => Parents.Count == 0 ? null : Parents.ToArray<object>();
@@ -164,7 +163,6 @@ namespace SolidWorks.Interop.sldworks
         internal override object Specific => this;
         public Feature GetFeature() => this;
         public object GetFlatPatterns() => Subs.Where(f => f.TypeName == "FlatPattern").ToArray<object>();
-        public int GetFlatPatternCount() => Subs.Count(f => f.TypeName == "FlatPattern");
     }
 
     /// <summary>The folder of a part's sheet-metal features.</summary>
@@ -174,7 +172,6 @@ namespace SolidWorks.Interop.sldworks
         internal override object Specific => this;
         public Feature GetFeature() => this;
         public object GetSheetMetals() => Subs.Where(f => f.Definition is SheetMetalFeatureData).ToArray<object>();
-        public int GetSheetMetalCount() => Subs.Count(f => f.Definition is SheetMetalFeatureData);
     }
 
     /// <summary>A mate of an assembly between its entities.</summary>
@@ -189,7 +186,6 @@ namespace SolidWorks.Interop.sldworks
     public class SheetMetalFeatureData
     {
         public double Thickness { get; set; }
-        public double BendRadius { get; set; }
     }
 
     /// <summary>Data of a variable (table driven) pattern: controlling dimensions and instances with their values.</summary>
@@ -294,8 +290,6 @@ namespace SolidWorks.Interop.sldworks
         public double D1Spacing { get; set; }
         public int D2TotalInstances { get; set; }
         public double D2Spacing { get; set; }
-        public object D1Axis { get; set; }
-        public object D2Axis { get; set; }
         public object Components { get; set; }
     }
 
@@ -305,13 +299,7 @@ namespace SolidWorks.Interop.sldworks
         internal readonly List<string> Equations = new List<string>();
         public int GetCount() => Equations.Count;
         public string get_Equation(int Index) => Equations[Index];
-        public void set_Equation(int Index, string Value) => Equations[Index] = Value;
         public string Equation(int Index) => Equations[Index];
-        public int Add2(int Index, string Equation, bool Solve)
-        {
-            Equations.Insert(Index < 0 || Index > Equations.Count ? Equations.Count : Index, Equation);
-            return Equations.IndexOf(Equation);
-        }
         public int Delete(int Index)
         {
             if (Index < 0 || Index >= Equations.Count)

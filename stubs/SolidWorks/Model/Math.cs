@@ -69,16 +69,6 @@ namespace SolidWorks.Interop.sldworks
             return o;
         }
 
-        /// <summary>This transform followed by the other.</summary>
-        public MathTransform Multiply(MathTransform Transform)
-        {
-            var m = new double[4, 4];
-            for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    for (int k = 0; k < 4; k++)
-                        m[r, c] += _m[r, k] * Transform._m[k, c];
-            return new MathTransform(m);
-        }
 
         /// <summary>Gauss-Jordan inverse of the 4x4 matrix.</summary>
         public MathTransform Inverse()

@@ -43,7 +43,6 @@ namespace SolidWorks.Interop.sldworks
         public int GetSelectedObjectCount2(int Mark) => Selected(Mark).Count();
         /// <summary>The selected object at the 1-based index among those with the mark.</summary>
         public object GetSelectedObject6(int Index, int Mark) => Selected(Mark).ElementAtOrDefault(Index - 1);
-        public int GetSelectedObjectMark(int Index) => Index >= 1 && Index <= Items.Count ? Items[Index - 1].Mark : -1;
         public bool EnableContourSelection { get; set; }
         public void SuspendSelectionList()
         {

@@ -27,9 +27,7 @@ namespace SolidWorks.Interop.sldworks
             LType = (int)(Plane == null ? swSelectType_e.swSelNOTHING : swSelectType_e.swSelDATUMPLANES);
             return Plane;
         }
-        public object GetSketchPoints2() => Points.ToArray<object>();
         public object GetSketchSegments() => Segments.ToArray<object>();
-        public int GetSketchSegmentCount() => Segments.Count;
 
         /// <summary>Segments (construction geometry left out) joined where their end points meet.</summary>
         public object[] GetSketchContours()
@@ -198,7 +196,6 @@ namespace SolidWorks.Interop.sldworks
         internal SketchContour(Sketch sketch) { Sketch = sketch; }
 
         public object[] GetSketchSegments() => Segments.ToArray<object>();
-        public int GetSketchSegmentsCount() => Segments.Count;
         /// <summary>Closed when every end point is shared by exactly two segment ends.</summary>
         public bool IsClosed() => Segments.SelectMany(s => new[] { s.Start, s.End })
             .GroupBy(p => Geometry.Text(p.Coords.Select(v => Math.Round(v, 9)).ToArray())).All(g => g.Count() == 2);
