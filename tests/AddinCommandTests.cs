@@ -37,7 +37,9 @@ namespace Tests
             var props = p.GetCustomPropertyManager("");
             Assert.Equal("100x20x30", props.GetValue("3D Bounding Box (Body1) XxYxZ length"));
             Assert.Equal("40x50x60", props.GetValue("3D Bounding Box (Body2) XxYxZ length"));
-            Assert.NotNull(p.FeatureByName("3DBoundingBox(Body1)"));
+            p.Save();
+            p.Close();
+            Assert.NotNull(addin.SWInstance.OpenDoc(part, "", (int)swDocumentTypes_e.swDocPART).FeatureByName("3DBoundingBox(Body1)"));
 
             var a = addin.SWInstance.OpenDoc(asm, "", (int)swDocumentTypes_e.swDocASSEMBLY);
             for (int i = 0; i < 2; i++)

@@ -88,6 +88,7 @@ namespace Tests
             Assert.True(doc.IsPart && !doc.IsAssembly && !doc.IsDrawing);
             Assert.Equal("2", doc.GetUserLengthUnit(0.0508));
             Assert.True(doc.Rebuild());
+            Assert.True(doc.HideFeatureManager() && doc.HideFeatureManager(false) && !doc._modelDoc.Extension.FeatureManagerHidden);
 
             var copy = Path.Combine(folder, "copies", "b.SLDPRT");
             Assert.True(doc.SaveAs(copy));

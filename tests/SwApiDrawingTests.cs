@@ -124,9 +124,12 @@ namespace Tests
         public void SceneLightsCamerasAndViews()
         {
             var folder = Docs.Folder();
-            var doc = Open(Docs.Write(folder, "a.SLDPRT", "<Document type=\"Part\"/>"), swDocumentTypes_e.swDocPART);
-            var light = doc.GetActiveLights().Single(l => l.Type == LightType.LT_DISTANT);
-            Assert.Equal((0.7, -1.0, 0.3), (light.Intensity, light.Direction.Z, light.Specular));
+            var doc = Open(Docs.Write(folder, "a.SLDPRT", "<Document type=\"Part\">"
+                + "<Light id=\"3\" name=\"Spot\" userName=\"Spot1\" values=\"2 0.5 1 1 1 0 0.1 0 0 -1 0 0.4 0 0 0 0 0.3 0 1\"/></Document>"), swDocumentTypes_e.swDocPART);
+            var light = doc.GetActiveLights().Single();
+            Assert.Equal((LightType.LT_SPOT, 0.5, -1.0, 0.3, "Spot1"), (light.Type, light.Intensity, light.Direction.Y, light.Specular, light.UserName));
+            doc.Save();
+            Assert.Equal(0.4, Open(doc.PathName, swDocumentTypes_e.swDocPART).GetActiveLights().Single().ConeAngle);
 
             var scene = doc.GetActiveConfiguration().GetScene();
             scene.FloorOffset = 0.1;

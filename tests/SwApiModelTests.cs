@@ -90,13 +90,14 @@ namespace Tests
                 + "<Feature name=\"Top Plane\" type=\"RefPlane\" id=\"6\" origin=\"0 0 0\" xAxis=\"1 0 0\" yAxis=\"0 0 -1\"/>"
                 + "<Feature name=\"Right Plane\" type=\"RefPlane\" id=\"7\" origin=\"0 0 0\" xAxis=\"0 0 -1\" yAxis=\"0 1 0\"/>"
                 + "<Feature name=\"Origin\" type=\"OriginProfileFeature\" id=\"8\"/>"
-                + "<Feature name=\"Boss-Extrude1\" type=\"Extrusion\" id=\"1\"/><Feature name=\"Fillet1\" type=\"Fillet\" id=\"2\" parents=\"1\"/>"
+                + "<Feature name=\"Boss-Extrude1\" type=\"Extrusion\" id=\"1\"><Feature name=\"Sketch1\" type=\"ProfileFeature\" id=\"4\" plane=\"5\"/></Feature><Feature name=\"Fillet1\" type=\"Fillet\" id=\"2\" parents=\"1\"/>"
                 + "<Feature name=\"Chamfer1\" type=\"Chamfer\" id=\"3\" parents=\"1\" suppressed=\"Default\"/>"
                 + Block + "<Equation>\"D1@Chamfer1\" = 2</Equation><Equation>\"D1@Fillet1\" = 1</Equation></Document>");
             var names = new List<string>();
             for (var f = doc.FirstFeature(); f != null; f = f.GetNext())
                 names.Add(f.Name);
             Assert.Equal(new[] { "Front Plane", "Top Plane", "Right Plane", "Origin", "Boss-Extrude1", "Fillet1", "Chamfer1" }, names);
+            Assert.Equal((7, 8), (doc.FeatureManager.GetFeatures(true).Count, doc.FeatureManager.GetFeatures(false).Count));
             Assert.Equal("Origin", doc.Origin.Name);
             Assert.Equal(1, System.Math.Abs(doc.TopPlane.Normal.Y), 9);
             Assert.Equal(1, System.Math.Abs(doc.GetSystemRefPlane(RefPlane.SystemPlaneType.Front).Normal.Z), 9);
@@ -187,6 +188,11 @@ namespace Tests
             Assert.True(sketch3D.Is3D && sketch3D.SketchPlane == null);
             sm.CreateLine(new Vector3(0, 0, 0), new Vector3(0, 1, 1), false);
             sm.Close3DSketch();
+            string path = doc.PathName;
+            doc.Save();
+            doc.Close();
+            var again = doc.SWInstance.OpenDoc(path, "", (int)swDocumentTypes_e.swDocPART);
+            Assert.Equal("3DProfileFeature", again.FeatureByName(sketch3D.Name).TypeName);
         }
 
         [Fact]
@@ -205,9 +211,11 @@ namespace Tests
         public void GeometryAndMath()
         {
             var doc = (PartDocument)Open("<Document type=\"Part\"><Feature name=\"Solid Bodies\" type=\"SolidBodyFolder\" id=\"2\"/>"
-                + "<Feature name=\"Boss-Extrude1\" type=\"Extrusion\" id=\"1\"/>" + Block + "</Document>");
+                + "<Feature name=\"Boss-Extrude1\" type=\"Extrusion\" id=\"1\"/>"
+                + Block.Replace("</Body>", "<Face id=\"9\" feature=\"1\" box=\"0 0 0 0.1 0.05 0\" normal=\"0 0 -1\"/></Body>") + "</Document>");
             var body = doc.GetAllSolidBodies().Single();
-            var face = body.GetFaces().Single();
+            var faces = body.GetFaces();
+            var face = faces[0];
             Assert.Equal(0.005, face.GetArea(), 9);
             Assert.Equal("Boss-Extrude1", face.GetFeature().Name);
             Assert.Equal(body, face.GetBody());
@@ -217,6 +225,8 @@ namespace Tests
 
             var reference = doc.GetPersistReference(face.AsEntity());
             Assert.Same(face.AsObject(), doc.GetObjectByPersistReference3(reference, out int error));
+            Assert.False(doc.IsSamePersistentID(face.AsEntity(), faces[1].AsEntity()));
+            var bottom = doc.GetPersistReference(faces[1].AsEntity());
             Assert.True(face.AsEntity().IsFace() && doc.SelectionManager.GetSelectedObjectCount(-1) == 0);
             Assert.True(body.Select(false, doc.SelectionManager.CreateSelectDataWithMark(2)));
             Assert.Equal(1, doc.SelectionManager.GetSelectedObjectCount(2));
@@ -227,6 +237,12 @@ namespace Tests
             Assert.Equal((0.1, 1.0), (System.Math.Round(moved.X, 9), System.Math.Round(moved.Y, 9)));
             Assert.Equal(1, turn.Inverse().MultiplyVector3(moved).X, 9);
             Assert.Equal(1, math.CreatePoint(new Vector3(1, 0, 0)).MultiplyTransform(turn).Point.Y, 9);
+
+            string path = doc.PathName;
+            doc.Save();
+            doc.Close();
+            var again = doc.SWInstance.OpenDoc(path, "", (int)swDocumentTypes_e.swDocPART);
+            Assert.Equal(faces[1].ID, ((Interop.Face2)again.GetObjectByPersistReference3(bottom, out error)).GetFaceId());
         }
 
         [Fact]

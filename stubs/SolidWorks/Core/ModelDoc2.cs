@@ -5,6 +5,7 @@
 //   <Configuration name="Default" parent="" comment="" alternateName="" description="" materialDatabase="" material="">
 //     <CustomProperty .../> <Parameter name="" value=""/> <DisplayState name=""/> </Configuration>
 //   <Component name="" path="part.SLDPRT" configuration="" suppressed="false" visible="true" fixed="false" transform="16 numbers"/>
+//   <Light id="0" name="Ambient" userName="Ambient" values="19 numbers (LightSourcePropertyValues)"/>   (none: an ambient and a directional light)
 //   ... elements of the model (features, bodies, sketches) and of the drawing (sheets, views) through the partial hooks.
 // </Document>
 using System;
@@ -60,6 +61,10 @@ namespace SolidWorks.Interop.sldworks
                 Configurations.Add(new Configuration(this, GetType() == (int)swDocumentTypes_e.swDocDRAWING ? "Sheet1" : "Default"));
             Active = Configurations.FirstOrDefault(c => c.Name == (string)root.Attribute("activeConfiguration")) ?? Configurations[0];
             (this as AssemblyDoc)?.LoadComponents(root);
+            var lights = root.Elements("Light").Select(l => new Light((int)l.Attribute("id"), (string)l.Attribute("name"), (string)l.Attribute("userName"))
+            { Values = Geometry.Parse((string)l.Attribute("values")) }).ToList();
+            if (lights.Count > 0)
+                Lights = lights;
             LoadModel(root);
             LoadDrawing(root);
         }
@@ -73,6 +78,8 @@ namespace SolidWorks.Interop.sldworks
             foreach (var c in Configurations)
                 root.Add(c.ToXml());
             (this as AssemblyDoc)?.SaveComponents(root);
+            root.Add(Lights.Select(l => new XElement("Light", new XAttribute("id", l.Id), new XAttribute("name", l.Name),
+                new XAttribute("userName", l.UserName), new XAttribute("values", Geometry.Text(l.Values)))));
             SaveModel(root);
             SaveDrawing(root);
             return root;

@@ -7,6 +7,8 @@ using System.IO;
 using SolidWorks.Interop.swcommands;
 using SolidWorks.Interop.swconst;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace SolidWorks.Interop.sldworks
 {
     public partial class ModelDocExtension

@@ -70,7 +70,7 @@ namespace SolidWorks.Interop.sldworks
         internal XElement ToXml() => new XElement("Body", new XAttribute("name", Name), new XAttribute("visible", Visible),
             new XAttribute("sheetMetal", SheetMetal), new XAttribute("box", Geometry.Text(Box)),
             new XAttribute("features", string.Join(" ", Features.Select(f => f.Id))),
-            Faces.Select(f => new XElement("Face", new XAttribute("feature", f.Feature?.Id ?? 0), new XAttribute("box", Geometry.Text(f.Box)), new XAttribute("normal", Geometry.Text(f.Normal)))));
+            Faces.Select(f => new XElement("Face", new XAttribute("id", f.Id), new XAttribute("feature", f.Feature?.Id ?? 0), new XAttribute("box", Geometry.Text(f.Box)), new XAttribute("normal", Geometry.Text(f.Normal)))));
     }
 
     /// <summary>A planar face: its box (one extent zero along the normal) and the feature that made it.</summary>
@@ -93,6 +93,8 @@ namespace SolidWorks.Interop.sldworks
         }
 
         internal override string SelType => "FACE";
+        /// <summary>A name of its own, kept in the document file, so that a persistent reference finds the face again.</summary>
+        internal override string SelName => "Face" + Id;
         int Axis => Array.FindIndex(Normal, v => v != 0);
         int U => (Axis + 1) % 3;
         int V => (Axis + 2) % 3;

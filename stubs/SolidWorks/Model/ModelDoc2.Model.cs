@@ -5,7 +5,7 @@
 //     <Point id="" x="" y="" z=""/> <Segment id="" kind="line|arc" start="" end="" [center="" direction=""] [construction="true"] layer=""/>
 //     <Feature .../> (sub-features)
 //   </Feature>
-//   <Body name="" visible="" sheetMetal="" box="xmin ymin zmin xmax ymax zmax" features="id id"><Face feature="" box="" normal=""/></Body>
+//   <Body name="" visible="" sheetMetal="" box="xmin ymin zmin xmax ymax zmax" features="id id"><Face [id=""] feature="" box="" normal=""/></Body>
 //   <Equation>"D1@Sketch1" = 10</Equation>
 // A new part holds "Solid Bodies", "Material < not specified >", "Front Plane", "Top Plane", "Right Plane" and "Origin";
 // a new assembly the three planes, "Origin" and "Mates". A sheet-metal part is written as a feature with a thickness
@@ -292,7 +292,7 @@ namespace SolidWorks.Interop.sldworks
                 string name = (string)x.Attribute("name"), type = (string)x.Attribute("type");
                 double[] V(string a) => Geometry.Parse((string)x.Attribute(a));
                 Feature f = type == "RefPlane" ? new RefPlane(this, name, V("origin"), V("xAxis"), V("yAxis"))
-                    : type == "ProfileFeature" || type == "3DProfileFeature" ? new Sketch(this, name, (RefPlane)byId[(int)x.Attribute("plane") * (type == "ProfileFeature" ? 1 : 0)])
+                    : type == "ProfileFeature" || type == "3DProfileFeature" ? new Sketch(this, name, type == "ProfileFeature" ? (RefPlane)byId[(int)x.Attribute("plane")] : null)
                     : type == "SolidBodyFolder" ? new BodyFolder(this, name)
                     : type == "FlatPatternFolder" ? new FlatPatternFolder(this, name)
                     : type == "SheetMetalFolder" ? new SheetMetalFolder(this, name)
@@ -344,7 +344,11 @@ namespace SolidWorks.Interop.sldworks
                 { Hidden = (bool?)x.Attribute("visible") == false, SheetMetal = (bool?)x.Attribute("sheetMetal") ?? false };
                 b.Features.AddRange(features);
                 foreach (var e in x.Elements("Face"))
-                    b.Faces.Add(new Face2(b, byId.TryGetValue((int)e.Attribute("feature"), out var ff) ? ff : null, Geometry.Parse((string)e.Attribute("box")), Geometry.Parse((string)e.Attribute("normal")), NewId()));
+                {
+                    int id = (int?)e.Attribute("id") ?? NewId();
+                    _lastId = Math.Max(_lastId, id);
+                    b.Faces.Add(new Face2(b, byId.TryGetValue((int)e.Attribute("feature"), out var ff) ? ff : null, Geometry.Parse((string)e.Attribute("box")), Geometry.Parse((string)e.Attribute("normal")), id));
+                }
                 Bodies.Add(b);
             }
             Equations.Equations.AddRange(root.Elements("Equation").Select(e => e.Value));

@@ -1336,7 +1336,7 @@ namespace SW_API
         {
             try
             {
-                return _modelDoc.Extension.HideFeatureManager(true);
+                return _modelDoc.Extension.HideFeatureManager(hide);
             }
             catch (Exception e)
             {

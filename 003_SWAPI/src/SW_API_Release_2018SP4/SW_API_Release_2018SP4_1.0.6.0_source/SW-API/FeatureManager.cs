@@ -60,7 +60,7 @@ namespace SW_API
 
         public List<Feature> GetFeatures(bool topLevelOnly)
         {
-            object featObjects = _document.FeatureManager._featureManager.GetFeatures(false);
+            object featObjects = _document.FeatureManager._featureManager.GetFeatures(topLevelOnly);
             if (featObjects == null) throw new NullReferenceException("GetFeatures returned null!");
 
             object[] featureObjects_array = featObjects as object[];
