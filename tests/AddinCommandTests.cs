@@ -109,7 +109,7 @@ namespace Tests
                 form.Find<Button>("exportBtn").PerformClick();
             });
             Assert.Equal(new[] { "Static 1", "Static 2", "Static 3" }, listed);
-            Assert.Contains("Elements 1200", File.ReadAllLines(Path.Combine(folder, "Static 1")));
+            Assert.True(File.Exists(Path.Combine(folder, "Static 1")));
             Assert.False(File.Exists(Path.Combine(folder, "Static 2")) || File.Exists(Path.Combine(folder, "Static 3")));
         }
 

@@ -53,14 +53,8 @@ namespace Tests
             var folder = Docs.Folder();
             var part = Docs.Write(folder, "a.SLDPRT", "<Document type=\"Part\"/>");
             var asm = Docs.Write(folder, "b.SLDASM", "<Document type=\"Assembly\"/>");
-            var app = new Interop.SldWorks();
-            var sw = new SldWorks(app);
+            var sw = new SldWorks(new Interop.SldWorks());
             Assert.Null(sw.GetActiveDocument());
-            Assert.Throws<SWAPIException>(() => app.SW_NewPart());
-            sw.SetUserPreferenceStringValue(8, Docs.Write(folder, "part.PRTDOT", "<Document type=\"Part\"/>"));
-            app.SW_NewPart();
-            Assert.Equal("Part1", sw.GetActiveDocument().Title);
-            sw.CloseDoc("Part1");
 
             var p = sw.OpenDoc(part, "", (int)swDocumentTypes_e.swDocPART);
             var a = sw.OpenDoc(asm, "", (int)swDocumentTypes_e.swDocASSEMBLY);

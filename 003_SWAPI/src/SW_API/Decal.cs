@@ -13,11 +13,6 @@ namespace SW_API
             _decal = decal;
         }
 
-        public object AsNative()
-        {
-            return _decal;
-        }
-
         public override Decal AsSwApiDecal()
         {
             return this;

@@ -160,7 +160,10 @@ namespace SW_API
 
 
             var fieldNames = fieldNamesObject as IEnumerable<string>;
-            for (int i = 0; i < fieldNames.Count(); i++) props[fieldNames.ElementAt(i)] = ((object[])fieldValuesObject)[i];
+            for (int i = 0; i < fieldNames.Count(); i++)
+            {
+                props[fieldNames.ElementAt(i)] = ((object[])fieldValuesObject)[i];
+            }
             return props;
         }
 

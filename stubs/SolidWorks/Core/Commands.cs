@@ -22,7 +22,7 @@ namespace SolidWorks.Interop.sldworks
         public CommandGroup CreateCommandGroup2(int UserID, string Title, string ToolTip, string Hint, int Position, bool IgnorePreviousVersion, ref int Errors)
         {
             RemoveCommandGroup(UserID);
-            var group = new CommandGroup(this, UserID, Title, ToolTip, Hint);
+            var group = new CommandGroup(this, UserID, Title);
             Groups.Add(group);
             return group;
         }
@@ -72,16 +72,14 @@ namespace SolidWorks.Interop.sldworks
     {
         public class Command
         {
-            public string Name, Hint, ToolTip, Callback, EnableMethod;
-            public int UserID, ID, ImageListIndex, MenuTBOption;
+            public string Name, Callback, EnableMethod;
+            public int UserID, ID;
         }
 
         readonly CommandManager _manager;
         public readonly List<Command> Items = new List<Command>();
         public int UserID { get; }
         public string Title { get; }
-        public string ToolTip { get; }
-        public string Hint { get; }
         public bool Active { get; private set; }
         public bool HasToolbar { get; set; }
         public bool HasMenu { get; set; }
@@ -93,18 +91,16 @@ namespace SolidWorks.Interop.sldworks
         public object IconList { get; set; }
         public object MainIconList { get; set; }
 
-        internal CommandGroup(CommandManager manager, int userID, string title, string toolTip, string hint)
+        internal CommandGroup(CommandManager manager, int userID, string title)
         {
             _manager = manager;
             UserID = userID;
             Title = title;
-            ToolTip = toolTip;
-            Hint = hint;
         }
 
         public int AddCommandItem2(string Name, int Position, string HintString, string ToolTip, int ImageListIndex, string CallbackFunction, string EnableMethod, int UserID, int MenuTBOption)
         {
-            Items.Add(new Command { Name = Name, Hint = HintString, ToolTip = ToolTip, ImageListIndex = ImageListIndex, Callback = CallbackFunction, EnableMethod = EnableMethod ?? "", UserID = UserID, MenuTBOption = MenuTBOption });
+            Items.Add(new Command { Name = Name, Callback = CallbackFunction, EnableMethod = EnableMethod ?? "", UserID = UserID });
             return Items.Count - 1;
         }
 
@@ -137,12 +133,10 @@ namespace SolidWorks.Interop.sldworks
     public class CommandTabBox
     {
         public readonly List<int> CommandIDs = new List<int>();
-        public readonly List<int> TextTypes = new List<int>();
 
         public bool AddCommands(object CommandIDs, object TextType)
         {
             this.CommandIDs.AddRange((int[])CommandIDs);
-            TextTypes.AddRange((int[])TextType);
             return true;
         }
     }
@@ -151,13 +145,12 @@ namespace SolidWorks.Interop.sldworks
     {
         public int Position { get; private set; }
         public string Title { get; private set; }
-        public bool Running { get; private set; }
 
         public bool Start(int Lower, int Upper, string Title)
         {
             Position = Lower;
             this.Title = Title;
-            return Running = true;
+            return true;
         }
 
         public int UpdateProgress(int Position)
@@ -172,11 +165,7 @@ namespace SolidWorks.Interop.sldworks
             return true;
         }
 
-        public bool End()
-        {
-            Running = false;
-            return true;
-        }
+        public bool End() => true;
     }
 }
 

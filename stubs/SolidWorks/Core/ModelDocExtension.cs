@@ -15,7 +15,6 @@ namespace SolidWorks.Interop.sldworks
     {
         internal readonly ModelDoc2 Doc;
         readonly Dictionary<Tuple<int, int>, bool> _toggles = new Dictionary<Tuple<int, int>, bool>();
-        readonly Dictionary<Tuple<int, int>, double> _doubles = new Dictionary<Tuple<int, int>, double>();
         internal bool FeatureManagerHidden;
 
         internal ModelDocExtension(ModelDoc2 doc) { Doc = doc; }
@@ -98,11 +97,7 @@ namespace SolidWorks.Interop.sldworks
         }
 
 
-        public bool SetUserPreferenceDouble(int UserPreferenceValue, int UserPreferenceOption, double Value)
-        {
-            _doubles[Tuple.Create(UserPreferenceValue, UserPreferenceOption)] = Value;
-            return true;
-        }
+        public bool SetUserPreferenceDouble(int UserPreferenceValue, int UserPreferenceOption, double Value) => true;
     }
 
     /// <summary>A property read with an argument, like COM's indexed properties (e.g. Extension.CustomPropertyManager[""]).</summary>

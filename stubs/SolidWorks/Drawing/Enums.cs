@@ -10,5 +10,5 @@ namespace SolidWorks.Interop.swconst
     public enum swSetValueInConfiguration_e { swSetValue_InThisConfiguration = 1, swSetValue_InAllConfigurations = 2, swSetValue_InSpecificConfigurations = 3 }
     public enum swStandardViews_e { swFrontView = 1, swBackView = 2, swLeftView = 3, swRightView = 4, swTopView = 5, swBottomView = 6, swIsometricView = 7 }
     public enum swTableAnnotationType_e { swTableAnnotation_General = 0 }
-    public enum swTableItemInsertPosition_e { swTableItemInsertPosition_First = 1, swTableItemInsertPosition_Before = 2, swTableItemInsertPosition_After = 3, swTableItemInsertPosition_Last = 4 }
+    public enum swTableItemInsertPosition_e { swTableItemInsertPosition_First = 1, swTableItemInsertPosition_Before = 2, swTableItemInsertPosition_After = 3 }
 }

@@ -74,7 +74,6 @@ namespace SolidWorks.Interop.sldworks
         internal ModelDoc2 Doc;
         internal double RotationX, RotationY, TranslationX, TranslationY, Scale = 1;
         internal string Orientation = "*Isometric";
-        internal int Redraws;
 
         internal ModelView(ModelDoc2 doc) { Doc = doc; }
 
@@ -88,7 +87,7 @@ namespace SolidWorks.Interop.sldworks
         public object GetNext() => null;
         public int GetViewHWnd() => _hwnd;
         public long GetViewHWndx64() => _hwnd;
-        public void GraphicsRedraw(object rect) { if (EnableGraphicsUpdate) Redraws++; }
+        public void GraphicsRedraw(object rect) { }
         public void Activate() => Doc.ActiveModelView = this;
         public void RotateAboutCenter(double x, double y) { RotationX += x; RotationY += y; }
         public void TranslateBy(double x, double y) { TranslationX += x; TranslationY += y; }
@@ -134,7 +133,6 @@ namespace SolidWorks.Interop.sldworks
         public double RenderingBrightness { get; set; } = 1;
         public double SceneReflectivity { get; set; }
         public string P2SFileName { get; set; } = "";
-        internal int Modifications;
 
         public bool DeleteFloorAppearance()
         {
@@ -152,7 +150,7 @@ namespace SolidWorks.Interop.sldworks
         }
 
         public void GetP2SFileName(ref string fileName) => fileName = P2SFileName;
-        public bool Modify() { Modifications++; return true; }
+        public bool Modify() => true;
         public bool OffsetToGeometry() { FloorOffset = 0; return true; }
     }
 }

@@ -147,10 +147,7 @@ namespace SolidWorks.Interop.sldworks
         }
     }
 
-    public class Vertex : Entity
-    {
-        internal double[] Point;
-    }
+    public class Vertex : Entity { }
 
     /// <summary>The plane of a face, as a degree-1 B-spline through its four corners.</summary>
     public class Surface

@@ -179,8 +179,6 @@ namespace SolidWorks.Interop.sldworks
     {
         internal Mate2(ModelDoc2 doc, string name) : base(doc, name, "MateCoincident") { }
         internal override object Specific => this;
-        public int Type { get; set; }
-        public int Alignment { get; set; }
     }
 
     public class SheetMetalFeatureData
@@ -284,14 +282,7 @@ namespace SolidWorks.Interop.sldworks
     }
 
     /// <summary>Data of a component linear pattern: counts and spacings in two directions.</summary>
-    public class LocalLinearPatternFeatureData
-    {
-        public int D1TotalInstances { get; set; }
-        public double D1Spacing { get; set; }
-        public int D2TotalInstances { get; set; }
-        public double D2Spacing { get; set; }
-        public object Components { get; set; }
-    }
+    public class LocalLinearPatternFeatureData { }
 
     /// <summary>The equations of a document ("\"D1@Sketch1\" = 10").</summary>
     public class EquationMgr
@@ -299,7 +290,6 @@ namespace SolidWorks.Interop.sldworks
         internal readonly List<string> Equations = new List<string>();
         public int GetCount() => Equations.Count;
         public string get_Equation(int Index) => Equations[Index];
-        public string Equation(int Index) => Equations[Index];
         public int Delete(int Index)
         {
             if (Index < 0 || Index >= Equations.Count)

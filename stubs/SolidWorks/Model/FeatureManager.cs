@@ -130,8 +130,7 @@ namespace SolidWorks.Interop.sldworks
                             t[9 + k] += move[k];
                         created.AddRange((object[])assembly.AddComponents3(new[] { seed.GetPathName() }, t, null));
                     }
-            var data = new LocalLinearPatternFeatureData { D1TotalInstances = Num1, D1Spacing = Spacing1, D2TotalInstances = Num2, D2Spacing = Spacing2, Components = seeds.ToArray<object>() };
-            return Add(new Feature(_doc, _doc.NextName("LocalLPattern"), "LocalLPattern") { Definition = data, Scope = seeds.Concat(created).ToArray<object>() });
+            return Add(new Feature(_doc, _doc.NextName("LocalLPattern"), "LocalLPattern") { Definition = new LocalLinearPatternFeatureData(), Scope = seeds.Concat(created).ToArray<object>() });
         }
 
         /// <summary>A 3D sketch of the box around the (visible, unless hidden ones are included) solid bodies; one per part.</summary>

@@ -113,9 +113,6 @@ namespace SolidWorks.Interop.sldworks
 
         public void ClearSelection2(bool All) => SelectionManager.Items.Clear();
         internal IEnumerable<object> SelectedObjects() => SelectionManager.Selected(-1).ToList();
-        /// <summary>Selects the object in the document of the selection data (or of the last selection made).</summary>
-        internal static bool SelectObject(object item, bool append, SelectData data) =>
-            (data?.Manager ?? (item as Entity)?.Doc.SelectionManager)?.Select(item, append, data) ?? false;
 
         /// <summary>Suppresses or unsuppresses the selected features; the rebuild that follows clears the selection.</summary>
         bool SetSuppression(int action)

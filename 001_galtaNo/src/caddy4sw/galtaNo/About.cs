@@ -3,7 +3,9 @@ using SolidWorksTools;
 
 namespace galtaNo
 {
-    /// <summary>Shows the add-in's title and version.</summary>
+    /// <summary>
+    /// Shows the add-in's title and version.
+    /// </summary>
     public class About : Form
     {
         public About()

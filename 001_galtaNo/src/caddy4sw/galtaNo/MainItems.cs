@@ -1,6 +1,8 @@
 namespace galtaNo
 {
-    /// <summary>User ids of the add-in's commands.</summary>
+    /// <summary>
+    /// User ids of the add-in's commands.
+    /// </summary>
     public enum MainItems
     {
         ExportSheetMetal2DXF = 1,

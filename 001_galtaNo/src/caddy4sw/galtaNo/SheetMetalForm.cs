@@ -4,7 +4,9 @@ using System.Windows.Forms;
 
 namespace galtaNo
 {
-    /// <summary>Chooses the configurations and the export folder for SheetMetal2DXF and shows its progress.</summary>
+    /// <summary>
+    /// Chooses the configurations and the export folder for SheetMetal2DXF and shows its progress.
+    /// </summary>
     public class SheetMetalForm : Form
     {
         public CheckedListBox configsClb;

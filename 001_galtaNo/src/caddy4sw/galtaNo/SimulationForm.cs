@@ -3,7 +3,9 @@ using SW_API.CosmosWorks;
 
 namespace galtaNo
 {
-    /// <summary>Lists the Simulation studies and exports the chosen ones (with a valid mesh) into a folder.</summary>
+    /// <summary>
+    /// Lists the Simulation studies and exports the chosen ones (with a valid mesh) into a folder.
+    /// </summary>
     public class SimulationForm : Form
     {
         public ListBox simulationListBox;

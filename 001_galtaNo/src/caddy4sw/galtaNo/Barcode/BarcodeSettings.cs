@@ -4,7 +4,9 @@ using System.Xml.Serialization;
 
 namespace galtaNo.Barcode
 {
-    /// <summary>Barcode rules, kept as XML in Properties.Settings.Default.BarcodeSettings.</summary>
+    /// <summary>
+    /// Barcode rules, kept as XML in Properties.Settings.Default.BarcodeSettings.
+    /// </summary>
     public class BarcodeSettings
     {
         public List<BarcodeRule> Rules { get; set; } = new List<BarcodeRule>();
@@ -27,14 +29,18 @@ namespace galtaNo.Barcode
         }
     }
 
-    /// <summary>Encodes the value of custom property FromVariable into custom property ToVariable.</summary>
+    /// <summary>
+    /// Encodes the value of custom property FromVariable into custom property ToVariable.
+    /// </summary>
     public class BarcodeRule
     {
         public string FromVariable { get; set; }
 
         public string ToVariable { get; set; }
 
-        /// <summary>Code 39 barcode font text: the value between start/stop characters.</summary>
+        /// <summary>
+        /// Code 39 barcode font text: the value between start/stop characters.
+        /// </summary>
         public string Encode(string value)
         {
             return "*" + value + "*";

@@ -3,7 +3,9 @@ using System.Windows.Forms;
 
 namespace galtaNo.Barcode
 {
-    /// <summary>Edits the barcode rules and saves them into the settings.</summary>
+    /// <summary>
+    /// Edits the barcode rules and saves them into the settings.
+    /// </summary>
     public class BarcodeSettingsForm : Form
     {
         public DataGridView rulesDgv;

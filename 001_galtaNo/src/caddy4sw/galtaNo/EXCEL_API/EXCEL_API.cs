@@ -5,7 +5,9 @@ namespace galtaNo.EXCEL_API
 {
     using Excel = Microsoft.Office.Interop.Excel;
 
-    /// <summary>An Excel instance; disposing it quits Excel.</summary>
+    /// <summary>
+    /// An Excel instance; disposing it quits Excel.
+    /// </summary>
     public class Application : IDisposable
     {
         readonly Excel.Application _app;
@@ -37,7 +39,9 @@ namespace galtaNo.EXCEL_API
         }
     }
 
-    /// <summary>An open workbook; disposing it closes the workbook.</summary>
+    /// <summary>
+    /// An open workbook; disposing it closes the workbook.
+    /// </summary>
     public class Workbook : IDisposable
     {
         readonly Excel.Workbook _workbook;
@@ -72,7 +76,9 @@ namespace galtaNo.EXCEL_API
             get { return new Application(_worksheet.Application); }
         }
 
-        /// <summary>Row (1-based) up to its last filled column.</summary>
+        /// <summary>
+        /// Row (1-based) up to its last filled column.
+        /// </summary>
         public Range GetRow(int row)
         {
             var cells = (Excel.Range)_worksheet.Rows[row];
@@ -80,7 +86,9 @@ namespace galtaNo.EXCEL_API
             return new Range(cells, 1, LastFilled(cells, used.Column + used.Columns.Count - 1));
         }
 
-        /// <summary>Column (1-based) down to its last filled row.</summary>
+        /// <summary>
+        /// Column (1-based) down to its last filled row.
+        /// </summary>
         public Range GetColumn(int column)
         {
             var cells = (Excel.Range)_worksheet.Columns[column];
@@ -98,7 +106,9 @@ namespace galtaNo.EXCEL_API
         }
     }
 
-    /// <summary>A row, a column or a cell; indexes are 1-based.</summary>
+    /// <summary>
+    /// A row, a column or a cell; indexes are 1-based.
+    /// </summary>
     public class Range
     {
         readonly Excel.Range _cells;
@@ -119,7 +129,9 @@ namespace galtaNo.EXCEL_API
             get { return _cells.Column; }
         }
 
-        /// <summary>First cell whose text is <paramref name="text"/>, null when there is none.</summary>
+        /// <summary>
+        /// First cell whose text is <paramref name="text"/>, null when there is none.
+        /// </summary>
         public Range FindFirst(string text)
         {
             var cell = _cells.Find(text);
@@ -137,7 +149,9 @@ namespace galtaNo.EXCEL_API
             ((Excel.Range)_cells[index]).Value2 = value;
         }
 
-        /// <summary>Values of all cells; the first (header) cell only when <paramref name="includeHeader"/>.</summary>
+        /// <summary>
+        /// Values of all cells; the first (header) cell only when <paramref name="includeHeader"/>.
+        /// </summary>
         public object[] GetValues(bool includeHeader)
         {
             return Enumerable.Range(includeHeader ? 1 : 2, RowCount * ColumnCount - (includeHeader ? 0 : 1)).Select(i => ((Excel.Range)_cells[i]).Value2).ToArray();

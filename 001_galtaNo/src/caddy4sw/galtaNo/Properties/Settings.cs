@@ -1,6 +1,8 @@
 namespace galtaNo.Properties
 {
-    /// <summary>User settings of the add-in (as Settings.Designer.cs generates them).</summary>
+    /// <summary>
+    /// User settings of the add-in (as Settings.Designer.cs generates them).
+    /// </summary>
     public sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase
     {
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
