@@ -56,9 +56,11 @@ namespace Tests
             var folder = Docs.Folder();
             var part = Docs.Write(folder, "p.SLDPRT", "<Document type=\"Part\">" +
                 "<Feature name=\"SPLIT-PLANE\" type=\"RefPlane\" id=\"1\" origin=\"0.15 0 0\" xAxis=\"0 1 0\" yAxis=\"0 0 1\"/>" + TwoBodies);
+            var other = Docs.Write(Directory.CreateDirectory(Path.Combine(folder, "other")).FullName, "o.SLDPRT", "<Document type=\"Part\"/>");
             var addin = new TestAddin();
             var p = addin.SWInstance.OpenDoc(part, "", (int)swDocumentTypes_e.swDocPART);
             Assert.Equal("Active document exported successfully!", Message(addin.SaveBodies));
+            Assert.False(File.Exists(Path.ChangeExtension(other, ".jpg")));
             foreach (var body in new[] { "Body1", "Body2" })
             {
                 Assert.Contains(body, File.ReadAllText(Path.Combine(folder, body, body + ".SLDPRT")));
@@ -149,16 +151,16 @@ namespace Tests
             addin.SWInstance.OpenDoc(asm, "", (int)swDocumentTypes_e.swDocASSEMBLY);
             Assert.Equal("Design tables updated.", Message(addin.UpdateDesignTables, Choose(xlsx)));
             string[] Row(string file, int row) => XDocument.Load(file).Descendants("Row").ElementAt(row - 1).Elements().Select(c => c.Value).ToArray();
-            Assert.Equal(new[] { "Big", "25", "0.5", "2" }, Row(part, 3));
-            Assert.Equal(new[] { "Default", "10", "5", "1" }, Row(part, 2));
-            Assert.Equal(new[] { "Far", "40" }, Row(asm, 3));
+            Assert.Equal(new[] { "Default", "25", "0.5", "1" }, Row(part, 2));
+            Assert.Equal(new[] { "Big", "20", "6", "2" }, Row(part, 3));
+            Assert.Equal(new[] { "Default", "40" }, Row(asm, 2));
         }
 
         [Fact]
         public void UpdateDesignTablesRefused()
         {
             var folder = Docs.Folder();
-            var xlsx = Table(folder, "values.xlsx", "Name", "Vrednost", "D1@Sketch1", 25);
+            var xlsx = Table(folder, "values.xlsx", "Parameters", "Vrednost", "D1@Sketch1", 25);
             var part = Docs.Write(folder, "p.SLDPRT", "<Document type=\"Part\">" + DesignTable("- D1@Sketch1", "Default 10", "Big 20") + "</Document>");
             var addin = new TestAddin();
             Assert.Equal("Open part or assembly.", Message(addin.UpdateDesignTables));

@@ -132,11 +132,13 @@ namespace Tests
                 SWLogger.showLogForm(form);
                 SWLogger.setLogLocation(log);
                 var e = new SWAPIException("Export failed", new InvalidOperationException("wrap", new IOException("disk full")));
-                Assert.Equal("Export failed" + Environment.NewLine + "disk full" + Environment.NewLine + "disk full" + Environment.NewLine, e.Message);
+                Assert.Equal("Export failed" + Environment.NewLine + "wrap" + Environment.NewLine + "disk full" + Environment.NewLine, e.Message);
                 SWLogger.Warn("{0} views", 3);
+                SWLogger.Info(() => "lazy info");
                 var box = form.Controls.OfType<RichTextBox>().Single();
                 Assert.Contains("Export failed", box.Text);
                 Assert.Contains("3 views", box.Text);
+                Assert.Contains("lazy info", box.Text);
 
                 SWLogger.cleanLogs();
                 SWLogger.Info("after cleaning");

@@ -112,6 +112,10 @@ namespace Tests
             var part = (PartDocument)Open(Docs.Write(folder, "a.SLDPRT", Part), swDocumentTypes_e.swDocPART);
             Assert.Null(part.CreateRenderMaterial(Path.Combine(folder, "missing.p2m"), part));
             var rm = part.CreateRenderMaterial(Docs.Write(folder, "red.p2m", ""), part);
+            rm.Height = 0.3;
+            var copy = part.CreateRenderMaterial(Docs.Write(folder, "red.p2m", ""), part);
+            copy.setPropertiesFrom(rm);
+            Assert.Equal(0.3, copy.Height);
             Assert.Null(rm.GetThisAppearanceSetting(out var dss));
             Assert.Null(dss);
             var decal = part.CreateDecal(part);
@@ -168,6 +172,7 @@ namespace Tests
             Assert.Equal(10.0, (double)big.Value, 9);
             big.SetValueFromString("12.5");
             Assert.Equal(0.0125, doc.SelectDisplayDimension("D1@Boss-Extrude1").GetDimension().GetSystemValueThisConfiguration(), 9);
+            Assert.Throws<System.FormatException>(() => big.SetValueFromString("ten"));
 
             var finish = doc.getParameter("Finish");
             finish.SetValueFromString("gloss");

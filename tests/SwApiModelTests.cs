@@ -61,6 +61,9 @@ namespace Tests
             Assert.Equal("Default", doc.ActiveConfigurationName());
             Assert.Null(doc.FeatureByName("Nothing"));
             Assert.Throws<KeyNotFoundException>(() => doc.GetCustomPropertyManager("Default").GetValue("Nothing"));
+            Assert.Empty(doc.GetActiveConfiguration().GetAllCustomProperties());
+            Assert.Empty(((PartDocument)doc).GetFeatureBodyIndices(doc.Origin));
+            Assert.Empty(doc.FrontPlane.AsEntity().GetFaces(doc.SWInstance));
         }
 
         [Fact]
@@ -71,6 +74,8 @@ namespace Tests
             props.AddOrUpdate("Weight", 2.5);
             props.AddOrUpdate("Weight", 3.5);
             Assert.Equal("3.5", props.GetValue("Weight"));
+            props.AddOrUpdate("Checked", true);
+            Assert.Equal("Yes", props.GetValue("Checked"));
             doc.AddCustomProperty("Project", CustomInfoType.Text, "P1", CustomPropertyAddOption.OnlyIfNew);
             Assert.Equal(new[] { "Author", "Project" }, doc.GetCustomPropertyManager("").GetNames());
 
@@ -79,7 +84,7 @@ namespace Tests
             config.addMaterialToCustomPropertiesIfNecessary();
             Assert.Equal("\"SW-Mass@@Default@a.SLDPRT\"", props.GetValue("Masa"));
             Assert.Equal("\"SW-Material@@Default@a.SLDPRT\"", props.GetValue("Material"));
-            Assert.Equal(new[] { "Weight", "Masa", "Material" }, config.GetAllCustomProperties().Keys);
+            Assert.Equal(new[] { "Weight", "Checked", "Masa", "Material" }, config.GetAllCustomProperties().Keys);
         }
 
         [Fact]
@@ -101,6 +106,7 @@ namespace Tests
             Assert.Equal("Origin", doc.Origin.Name);
             Assert.Equal(1, System.Math.Abs(doc.TopPlane.Normal.Y), 9);
             Assert.Equal(1, System.Math.Abs(doc.GetSystemRefPlane(RefPlane.SystemPlaneType.Front).Normal.Z), 9);
+            Assert.Equal(RefPlane.RightPlaneNormal, doc.RightPlane.Normal);
 
             var fillet = doc.FeatureByName("Fillet1");
             Assert.IsType<Extrude>(doc.FeatureByName("Boss-Extrude1"));
@@ -156,6 +162,14 @@ namespace Tests
             var file = Path.Combine(Path.GetDirectoryName(doc.PathName), "Block", "Block.SLDPRT");
             fm.PostSplitBody(fm.PreSplitBody(), false, null, new[] { file });
             Assert.Single(((PartDocument)doc.SWInstance.OpenDoc(file, "", (int)swDocumentTypes_e.swDocPART)).GetAllSolidBodies());
+
+            var tilted = fm.InsertCoincidentRefPlane(new Vector3(0, 0, 0), new Vector3(0, 0, 1), new Vector3(0.4, 0.5, 0));
+            var back = doc.SketchManager.Create2DSketch(tilted);
+            Rectangle(doc.SketchManager, 0, 0, 0.1, 0.05);
+            doc.SketchManager.Close2DSketch();
+            var n = tilted.Normal;
+            fm.CreateBlindExtrusion(back, null, new Vector3(-3 * n.X, -3 * n.Y, -3 * n.Z));
+            Assert.Equal(-3 * n.Y, doc.GetAllSolidBodies().Last().BodyBox[1], 9);
         }
 
         [Fact]
@@ -217,6 +231,7 @@ namespace Tests
             var faces = body.GetFaces();
             var face = faces[0];
             Assert.Equal(0.005, face.GetArea(), 9);
+            Assert.Equal(new[] { 0.1, 0.05, 0, 0.1 }, face.GetDimensions().Append(face.GetMappingWidth()));
             Assert.Equal("Boss-Extrude1", face.GetFeature().Name);
             Assert.Equal(body, face.GetBody());
             Assert.Equal(new[] { "Boss-Extrude1" }, body.GetFeatures().Select(f => f.Name));
@@ -281,7 +296,8 @@ namespace Tests
             Assert.Equal("p.SLDPRT", Path.GetFileName(sub.GetChildren(true).Single().PathName));
             Assert.Equal(new[] { 0, 0, 0, 1.1, 0.05, 0.02 }, asm.GetBox().Select(v => System.Math.Round(v, 9)));
 
-            var added = asm.AddComponents(new[] { "" }, new[] { Path.Combine(folder, "p.SLDPRT") }, new[] { "" }, new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 0 }, null).Single();
+            var added = asm.AddComponents(new[] { "bracket-1" }, new[] { Path.Combine(folder, "p.SLDPRT") }, null, new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 1, 1, 0, 0, 0 }, null).Single();
+            Assert.NotNull(asm.GetComponentByName("bracket-1"));
             Assert.Equal("Boss-Extrude1", added.GetFeatures().Last().Name);
             Assert.Single(added.GetBodies());
             Assert.Single(added.PartDocument.GetAllSolidBodies());
@@ -305,7 +321,9 @@ namespace Tests
             var pattern = flatten.FlattenFeatures.Single();
             Assert.True(pattern.IsSuppressed());
             Assert.Equal(0.002, doc.FeatureByName("Base-Flange1").GetSheetMetalFeatureData().Thickness);
+            doc.FeatureByName("Base-Flange1").Select(false);
             flatten.Flatten();
+            Assert.NotNull(doc.FeatureByName("Base-Flange1"));
             Assert.False(pattern.IsSuppressed() || pattern.GetFirstSubFeature().IsSuppressed());
             flatten.SelectFlatPatterns(0);
             Assert.Equal(1, doc.GetSelectedObjectCount(0));

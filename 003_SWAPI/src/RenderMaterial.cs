@@ -302,15 +302,16 @@ namespace SW_API
                 refDoc.GetActiveConfiguration().ApplyDisplayState(Component.ReferencedDisplayState);
             }
             DisplayStateSetting dss = refDoc.GetThisDisplayStateSetting();
-            dss.Entities = new List<Entity>() { entity };
+            if (dss != null)
+                dss.Entities = new List<Entity>() { entity };
 
-            if (displayStateNames != null)
+            if (dss != null && displayStateNames != null)
             {
                 dss.Option = (int)swDisplayStateOpts_e.swSpecifyDisplayState;
                 dss.Names = displayStateNames;
             }
 			
-            List<AppearanceSetting> ms = refDoc.getDisplayStateSpecMaterialPropertyValues(dss);
+            List<AppearanceSetting> ms = dss == null ? new List<AppearanceSetting>() : refDoc.getDisplayStateSpecMaterialPropertyValues(dss);
 
             if (entity.IsPartLevel() && RootModelDocument is AssemblyDocument)
             {
@@ -870,6 +871,7 @@ namespace SW_API
             GlobalIlluminationCast = rm.GlobalIlluminationCast;
             GlobalIlluminationReceive = rm.GlobalIlluminationReceive;
             Glossy = rm.Glossy;
+            Height = rm.Height;
             HeightMirror = rm.HeightMirror;
             IgnoreMissingFile = rm.IgnoreMissingFile;
             IlluminationShaderType = rm.IlluminationShaderType;
@@ -913,7 +915,7 @@ namespace SW_API
 
         public void setEntitiesFrom(RenderMaterial rm)
         {
-            object[] ents = rm.GetEntitiesNative();
+            object[] ents = rm.GetEntitiesNative() ?? new object[0];
             foreach (var e in ents)
                 AddEntityNative(e);
         }
@@ -954,7 +956,7 @@ namespace SW_API
 
         public List<string> GetLinkedDisplayStates()
         {
-            var sDisplayStateNames = _rm.GetLinkedDisplayStates() as string[];
+            var sDisplayStateNames = _rm.GetLinkedDisplayStates() as string[] ?? new string[0];
             var names = new List<string>();
             foreach (var s in sDisplayStateNames)
                 names.Add(s);

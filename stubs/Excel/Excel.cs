@@ -110,6 +110,8 @@ namespace Microsoft.Office.Interop.Excel
 
     internal enum RangeKind { Cells, Rows, Columns }
 
+    public enum XlLookAt { xlWhole = 1 }
+
     /// <summary>A rectangle of cells; indexes are 1-based and relative to its top left cell.</summary>
     public class Range
     {
@@ -153,10 +155,14 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        /// <summary>First cell (row by row) whose whole text equals What, ignoring case; null when none.</summary>
-        public Range Find(object What)
+        /// <summary>First cell (row by row) whose text equals What (LookAt xlWhole) or, as Excel does by default, holds it,
+        /// ignoring case; null when none.</summary>
+        public Range Find(object What, object LookAt = null)
         {
-            var hit = Worksheet.Values.Where(kv => Contains(kv.Key) && string.Equals(Convert.ToString(kv.Value), Convert.ToString(What), StringComparison.OrdinalIgnoreCase))
+            string text = Convert.ToString(What);
+            var hit = Worksheet.Values.Where(kv => Contains(kv.Key) && (Equals(LookAt, XlLookAt.xlWhole)
+                    ? string.Equals(Convert.ToString(kv.Value), text, StringComparison.OrdinalIgnoreCase)
+                    : Convert.ToString(kv.Value).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
                 .Select(kv => kv.Key).OrderBy(k => k.Row).ThenBy(k => k.Column).ToList();
             return hit.Count == 0 ? null : new Range(Worksheet, hit[0].Row, hit[0].Column, hit[0].Row, hit[0].Column, RangeKind.Cells);
         }

@@ -57,13 +57,13 @@ namespace SW_API
 
         public MathTransform Inverse()
         {
-            return new MathTransform(_mathTransform.Inverse(), _sldWorks);
+            return new MathTransform((SWinterop.MathTransform)_mathTransform.Inverse(), _sldWorks);
         }
 
         public Vector3 MultiplyVector3(Vector3 vec3)
         {
             var mpoint = _sldWorks.MathUtility.ToMathPointSafe(vec3);
-            SWinterop.MathPoint mpoint2 = mpoint.MultiplyTransform(_mathTransform);
+            SWinterop.MathPoint mpoint2 = (SWinterop.MathPoint)mpoint.MultiplyTransform(_mathTransform);
 
             return mpoint2.ToVector3();
         }
@@ -131,7 +131,7 @@ namespace SW_API
         {
             try
             {
-                SWinterop.MathVector mathVec = _mathUtility.CreateVector(vector);
+                SWinterop.MathVector mathVec = (SWinterop.MathVector)_mathUtility.CreateVector(vector);
                 return new MathVector(mathVec);
             }
             catch (Exception ex)
@@ -175,7 +175,7 @@ namespace SW_API
         private Vector3 _normalVector = new Vector3(0, 0, 0);
         public static Vector3 TopPlaneNormal = new Vector3(0, 0, 1);
         public static Vector3 FrontPlaneNormal = new Vector3(0, 1, 0);
-        public static Vector3 RightPlaneNormal = new Vector3(.1, 0, 0);
+        public static Vector3 RightPlaneNormal = new Vector3(1, 0, 0);
         public enum SystemPlaneType
         {
             User = -1,

@@ -89,10 +89,12 @@ namespace SW_API.Addin
 
                 addinkey.SetValue("Description", SWattr.Description);
                 addinkey.SetValue("Title", SWattr.Title);
+                addinkey.Close();
 
                 keyname = "Software\\SolidWorks\\AddInsStartup\\{" + t.GUID.ToString() + "}";
                 addinkey = hkcu.CreateSubKey(keyname);
                 addinkey.SetValue(null, Convert.ToInt32(SWattr.LoadAtStartup), Microsoft.Win32.RegistryValueKind.DWord);
+                addinkey.Close();
             }
             catch (System.NullReferenceException nl)
             {
@@ -135,11 +137,11 @@ namespace SW_API.Addin
         public bool AttachEventHandlers()
         {
             //Attach event handlers for this AddIn
-            AttachSwEvents();
+            bool attached = AttachSwEvents();
 
             //Attach event handlers for all possible documents
             AttachEventsToAllDocuments();
-            return true;
+            return attached;
         }
 
         internal virtual bool AttachModelDocEventHandler(ModelDocument modDoc)
@@ -248,6 +250,7 @@ namespace SW_API.Addin
                 SWInstance.unregisterFileNewNotifyEventHandler(OnFileNew);
                 SWInstance.unregisterActiveModelDocChangeNotifyEventHandler(OnModelChange);
                 SWInstance.unregisterFileOpenPostNotify(FileOpenPostNotify);
+                SWInstance.unregisterDestroyNotifyEventHandler(OnDestroy);
                 return true;
             }
             catch (Exception e)
@@ -290,7 +293,6 @@ namespace SW_API.Addin
         internal BitmapHandler(SolidWorksTools.File.BitmapHandler bitmapHandler)
         {
             _bitmapHandler = bitmapHandler;
-            _bitmapHandler.Dispose();
         }
 
         public void Dispose()
@@ -354,7 +356,7 @@ namespace SW_API.Addin
 
         public void AddMenuItemSpacer(int pos)
         {
-            _commandGroup.AddSpacer2(-1, (int)swCommandItemType_e.swMenuItem);
+            _commandGroup.AddSpacer2(pos, (int)swCommandItemType_e.swMenuItem);
         }
 
         public bool HasToolbar

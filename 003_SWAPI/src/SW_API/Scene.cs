@@ -550,7 +550,7 @@ namespace SW_API
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _scene?.GetHashCode() ?? 0;
         }
 
 

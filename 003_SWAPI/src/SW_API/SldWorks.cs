@@ -151,6 +151,7 @@ namespace SW_API
         public void unregisterFileOpenPostNotify(Func<string, int> handler) => _sldWorks.FileOpenPostNotify -= handler.AsEventHandler<SolidWorks.Interop.sldworks.DSldWorksEvents_FileOpenPostNotifyEventHandler>();
 
         public void registerDestroyNotifyEventHandler(Func<int> handler) => _sldWorks.DestroyNotify += handler.AsEventHandler<SolidWorks.Interop.sldworks.DSldWorksEvents_DestroyNotifyEventHandler>();
+        public void unregisterDestroyNotifyEventHandler(Func<int> handler) => _sldWorks.DestroyNotify -= handler.AsEventHandler<SolidWorks.Interop.sldworks.DSldWorksEvents_DestroyNotifyEventHandler>();
 
         #endregion
     }

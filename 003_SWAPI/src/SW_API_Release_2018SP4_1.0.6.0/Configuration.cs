@@ -159,7 +159,7 @@ namespace SW_API
             this._configuration.CustomPropertyManager.GetAll2(ref fieldNamesObject, ref fieldTypesObject, ref valueTypeObject, ref fieldValuesObject);
 
 
-            var fieldNames = fieldNamesObject as IEnumerable<string>;
+            var fieldNames = fieldNamesObject as IEnumerable<string> ?? new string[0];
             for (int i = 0; i < fieldNames.Count(); i++)
             {
                 props[fieldNames.ElementAt(i)] = ((object[])fieldValuesObject)[i];

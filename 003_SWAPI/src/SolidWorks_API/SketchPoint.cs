@@ -23,7 +23,7 @@ namespace SW_API
             this._sketchPoint = sketchPoint;
             this._sketch = sketch;
             _id = GetID();
-            _uniqueId = "swSketchPOINT" + "-" + _sketch.Name + "-" + Convert.ToString(_id[0]) + Convert.ToString(_id[1]);
+            _uniqueId = "swSketchPOINT" + "-" + _sketch.Name + "-" + Convert.ToString(_id[0]) + "-" + Convert.ToString(_id[1]);
         }
 
         /// <summary>

@@ -206,6 +206,8 @@ namespace SolidWorks.Interop.sldworks
 
         public int GetAll2(ref object PropNames, ref object PropTypes, ref object PropValues, ref object Resolved)
         {
+            if (_properties.Count == 0)
+                return 0;
             PropNames = _properties.Select(p => p.Name).ToArray();
             PropTypes = _properties.Select(p => p.Type).ToArray();
             PropValues = _properties.Select(p => p.Value).ToArray();

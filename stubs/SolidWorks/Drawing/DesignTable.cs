@@ -57,14 +57,16 @@ namespace SolidWorks.Interop.sldworks
             return true;
         }
 
-        /// <summary>Opens the table in an Excel worksheet: row 1 the title row, then a row per configuration.</summary>
+        /// <summary>Opens the table in an Excel worksheet as SaveAsExcelFile lays it out: the title line, the parameter names,
+        /// then a row per configuration.</summary>
         public object EditTable2(bool addRowsOrColumns)
         {
             var workbook = new Microsoft.Office.Interop.Excel.Application().Workbooks.Add();
             _sheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Worksheets[1];
+            _sheet.Set(1, 1, GetTitle());
             for (int r = 0; r < Rows.Count; r++)
                 for (int c = 0; c < Rows[r].Count; c++)
-                    _sheet.Set(r + 1, c + 1, Rows[r][c]);
+                    _sheet.Set(r + 2, c + 1, Rows[r][c]);
             return _sheet;
         }
 
@@ -74,7 +76,7 @@ namespace SolidWorks.Interop.sldworks
             if (_sheet == null) return false;
             int rows = _sheet.Values.Keys.Max(k => k.Row), columns = _sheet.Values.Keys.Max(k => k.Column);
             Rows.Clear();
-            for (int r = 1; r <= rows; r++)
+            for (int r = 2; r <= rows; r++)
                 Rows.Add(Enumerable.Range(1, columns).Select(c => _sheet.Values.TryGetValue((r, c), out var v) ? v : null).ToList());
             if (closeExcel)
             {

@@ -93,7 +93,7 @@ namespace SolidWorks.Interop.sldworks
         Light LightById(int id) => Lights.FirstOrDefault(l => l.Id == id);
         public object get_LightSourcePropertyValues(int id) => LightById(id)?.Values.Clone();
         public string GetLightSourceName(int id) => LightById(id)?.Name;
-        public object this[int lightId] => LightById(lightId)?.UserName;
+        public string get_LightSourceUserName(int ID) => LightById(ID)?.UserName;
         public object GetLightSourceExtProperty(int id, int propertyId) => propertyId >= 0 && propertyId < 19 ? (object)LightById(id)?.Values[propertyId] : null;
 
         int _tessellationQuality = 1;

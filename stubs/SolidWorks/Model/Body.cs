@@ -111,8 +111,8 @@ namespace SolidWorks.Interop.sldworks
         public object GetSurface() => new Surface(this);
         public Texture GetTexture(string ConfigName) => Textures.TryGetValue(ConfigName, out var t) ? t : null;
         public double GetArea() => Extent(U) * Extent(V);
-        /// <summary>[xmin, xmax, ymin, ymax, zmin, zmax].</summary>
-        public object GetBox() => new[] { Box[0], Box[3], Box[1], Box[4], Box[2], Box[5] };
+        /// <summary>The two corners [xmin, ymin, zmin, xmax, ymax, zmax].</summary>
+        public object GetBox() => Box.Clone();
         public double[] GetUVBounds() => new[] { 0, Extent(U), 0, Extent(V) };
         public double[] ReverseEvaluate(double PositionX, double PositionY, double PositionZ)
         {
@@ -126,6 +126,9 @@ namespace SolidWorks.Interop.sldworks
             p[V] += j * Extent(V);
             return p;
         }
+
+        /// <summary>No tracking IDs are set on the stand-in's faces.</summary>
+        public int GetTrackingIDsCount(int CookieIn) => 0;
 
         // The face as two triangles (corners 00 10 11, 00 11 01) and as one strip (00 10 01 11).
         float[] F(IEnumerable<double[]> points) => points.SelectMany(p => p).Select(d => (float)d).ToArray();
@@ -180,11 +183,8 @@ namespace SolidWorks.Interop.sldworks
         public object GetControlPoints(int Row, int Column) => Face.Corner(Row - 1, Column - 1);
     }
 
-    /// <summary>Facets of a body's faces (two triangles a face).</summary>
-    public class Tessellation
-    {
-        public int IGetFaceFacets2(Face2 Face) => Face.GetTessTriangleCount();
-    }
+    /// <summary>A body's tessellation (nothing here reads it).</summary>
+    public class Tessellation { }
 
     public class EnumBodies2
     {

@@ -13,7 +13,7 @@ namespace SolidWorks.Interop.swconst
     public enum swSketchSegments_e { swSketchLINE = 0, swSketchARC = 1 }
     public enum swThinWallType_e { swThinWallMidPlane = 2 }
     public enum swSketchCheckFeatureStatus_e { swSketchCheckFeature_OK = 0, swSketchCheckFeature_EmptySketch = 1, swSketchCheckFeature_OpenContours = 2 }
-    public enum swSketchCheckFeatureProfileUsage_e { swSketchCheckFeature_BASEEXTRUDE = 1, swSketchCheckFeature_BOSSEXTRUDETHIN = 2 }
+    public enum swSketchCheckFeatureProfileUsage_e { swSketchCheckFeature_BASEEXTRUDE = 1, swSketchCheckFeature_CUTEXTRUDE = 2, swSketchCheckFeature_CUTEXTRUDETHIN = 3 }
     public enum swExportToDWG_e { swExportToDWG_ExportSheetMetal = 1 }
     public enum swVisibilityState_e { swVisibilityStateHide = 1, swVisibilityStateShown = 2 }
 }

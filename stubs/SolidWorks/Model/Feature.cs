@@ -114,7 +114,7 @@ namespace SolidWorks.Interop.sldworks
         }
 
         internal IEnumerable<Face2> Faces => Doc.LiveBodies().SelectMany(b => b.LiveFaces).Where(f => f.Feature == this);
-        public object[] GetFaces() => Faces.ToArray<object>();
+        public object[] GetFaces() => Faces.Any() ? Faces.ToArray<object>() : null;
         public int GetFaceCount() => Faces.Count();
         public virtual bool GetBox(ref object Box)
         {
@@ -151,7 +151,7 @@ namespace SolidWorks.Interop.sldworks
     {
         internal BodyFolder(ModelDoc2 doc, string name) : base(doc, name, "SolidBodyFolder") { }
         internal override object Specific => this;
-        public object GetBodies() => Doc.LiveBodies().ToArray<object>();
+        public object GetBodies() => Doc.LiveBodies().Any() ? Doc.LiveBodies().ToArray<object>() : null;
         public int GetBodyCount() => Doc.LiveBodies().Count();
         public Feature GetFeature() => this;
     }

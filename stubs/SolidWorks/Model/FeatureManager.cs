@@ -1,7 +1,6 @@
 // Stand-in for SolidWorks (a CAD system that can't run here): creates features from the selection, as SolidWorks does:
 // reference planes, blind extrusions (a new body) and cuts (faces cut into the bodies they meet), component patterns,
 // variable patterns, folders, and body splitting into part files.
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -193,12 +192,12 @@ namespace SolidWorks.Interop.sldworks
         }
 
         /// <summary>The solid bodies a split would save (without a cutting tool, all visible ones).</summary>
-        public object PreSplitBody2() => _doc.LiveBodies().Where(b => b.Visible).ToArray();
+        public object PreSplitBody2() => _doc.LiveBodies().Where(b => b.Visible).ToArray<object>();
 
         /// <summary>Saves each body to the part file of the same index in the names and adds the split feature.</summary>
         public Feature PostSplitBody(object Bodies, bool ConsumeCutBodies, object Origins, object Names)
         {
-            var bodies = ((IEnumerable)Bodies).Cast<Body2>().ToList();
+            var bodies = ((object[])Bodies).Cast<Body2>().ToList();
             var files = (string[])Names;
             var feature = new Feature(_doc, _doc.NextName("Split"), "Split");
             for (int i = 0; i < bodies.Count; i++)

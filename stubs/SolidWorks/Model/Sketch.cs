@@ -56,7 +56,7 @@ namespace SolidWorks.Interop.sldworks
             OpenCount = contours.Count - ClosedCount;
             if (contours.Count == 0)
                 return (int)swSketchCheckFeatureStatus_e.swSketchCheckFeature_EmptySketch;
-            return (int)(Usage == (int)swSketchCheckFeatureProfileUsage_e.swSketchCheckFeature_BASEEXTRUDE && OpenCount > 0
+            return (int)(Usage != (int)swSketchCheckFeatureProfileUsage_e.swSketchCheckFeature_CUTEXTRUDETHIN && OpenCount > 0
                 ? swSketchCheckFeatureStatus_e.swSketchCheckFeature_OpenContours : swSketchCheckFeatureStatus_e.swSketchCheckFeature_OK);
         }
 

@@ -285,7 +285,7 @@ namespace galtaNo
 
         #region SheetMetal2DXF
 
-        private string[] ilegalChars = new string[] { "/", "?", "<", ">", "\\", ":", "*", "|", "”" };
+        private string[] ilegalChars = new string[] { "/", "?", "<", ">", "\\", ":", "*", "|", "”", "\"" };
 
         /// <summary>
         /// Remove all illegal file name characters from given string.
@@ -860,7 +860,10 @@ namespace galtaNo
 
                         #endregion
 
-                        ProcessBodiesModelDoc(workingDirectory);
+                        foreach (var bodyPartPath in bodyPartPathList)
+                        {
+                            ProcessBodiesModelDoc(bodyPartPath.Remove(bodyPartPath.LastIndexOf('\\')));
+                        }
 
                         string name_Prefix = @"Save bodies";
                         int counter_OneBased = 1;
@@ -1197,7 +1200,7 @@ namespace galtaNo
             var workbookTable = new EXCEL_API.Worksheet(swExcel as Microsoft.Office.Interop.Excel.Worksheet);
             workbookTable.Application.Visible = false;
 
-            var headerRow = workbookTable.GetRow(1); // 1-based index!
+            var headerRow = workbookTable.GetRow(2); // 1-based index!
             var excelRow = workbookTable.GetRow(3);  // 1-based index!
 
             // first cell in table is reserved

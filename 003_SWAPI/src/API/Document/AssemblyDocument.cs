@@ -108,8 +108,12 @@ namespace SW_API
 					Component[] outputComps = new Component[verCom.Length];
 					for (int i = 0; i < verCom.Length; i++)
 					{
-						configName = configurationNames[i];
+						configName = configurationNames?.Length > i ? configurationNames[i] : null;
 						convCom = new Component(verCom[i] as SolidWorks.Interop.sldworks.Component2, this);
+						if (componentNames?.Length > i && !string.IsNullOrEmpty(componentNames[i]))
+						{
+							convCom._component.Name2 = componentNames[i];
+						}
 						if (!string.IsNullOrEmpty(configName))
 						{
 							convCom.ReferencedConfiguration = configName;

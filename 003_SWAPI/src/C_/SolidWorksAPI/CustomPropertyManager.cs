@@ -78,7 +78,7 @@ namespace SW_API
         public void AddOrUpdate(string fieldName, object value)
         {
             var type = GetValueType(value);
-            _customPropertyManager.Add3(fieldName, (int)type, value.ToString(), (int)swCustomPropertyAddOption_e.swCustomPropertyDeleteAndAdd);
+            _customPropertyManager.Add3(fieldName, (int)type, value is bool yes ? (yes ? "Yes" : "No") : value.ToString(), (int)swCustomPropertyAddOption_e.swCustomPropertyDeleteAndAdd);
         }
     }
 }

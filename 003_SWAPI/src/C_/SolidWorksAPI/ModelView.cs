@@ -36,7 +36,7 @@ namespace SW_API
 
         public override int GetHashCode()
         {
-            return _view.GetViewHWnd().GetHashCode();
+            return _view?.GetViewHWnd().GetHashCode() ?? 0;
         }
 
         public bool EnableGraphicsUpdate

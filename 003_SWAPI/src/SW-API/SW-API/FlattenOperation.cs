@@ -20,7 +20,7 @@ namespace SW_API
         public bool ensureUnsuppressed(Feature flatFeature)
         {
             var feat = flatFeature.GetFirstSubFeature();
-            _modelDoc.DeleteSelection(true);
+            _modelDoc.ClearSelection();
             while (feat != null)
             {
                 bool isSketch = feat.TypeName == "ProfileFeature";
@@ -47,14 +47,17 @@ namespace SW_API
             {
                 while (!ensureUnsuppressed(flatFeature))
                 {
-                    _modelDoc.Unsuppress();
+                    if (!_modelDoc.Unsuppress())
+                    {
+                        throw new SWAPIException("Unsuppress failed!");
+                    }
                 }
 
                 return true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                throw new Exception(String.Format("Failed to unsuppress flatten feature {0}", flatFeature.Name));
+                throw new Exception(String.Format("Failed to unsuppress flatten feature {0}", flatFeature.Name), e);
             }
         }
 

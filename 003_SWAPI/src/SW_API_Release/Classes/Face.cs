@@ -70,7 +70,7 @@ namespace SW_API
         
         public float[] GetTessTriangles(bool convert)
         {
-            return _face.GetTessTriangles(false) as float[];
+            return _face.GetTessTriangles(!convert) as float[];
         }
 
         public float[] GetTessNorms()
@@ -96,9 +96,7 @@ namespace SW_API
 
         public int GetTrackingIDsCount(int cookie)
         {
-            Body2 body = _face.GetBody() as Body2;
-            Tessellation Tess = body.GetTessellation(null) as Tessellation;
-            return Tess.IGetFaceFacets2(_face);      
+            return _face.GetTrackingIDsCount(cookie);
         }
 
         public Body GetBody()
@@ -206,7 +204,7 @@ namespace SW_API
         }
 
 
-        // Returns [Left, Right, Top, Bottom, Front, Back]
+        // Returns the two corners of the box: [x1, y1, z1, x2, y2, z2]
         public double[] GetBox()
         {
             dynamic box = _face.GetBox();
@@ -223,8 +221,8 @@ namespace SW_API
 
             dynamic box = _face.GetBox();
 
-            Vector3 v1 = new Vector3(box[0], box[2], box[4]);
-            Vector3 v2 = new Vector3(box[1], box[3], box[5]);
+            Vector3 v1 = new Vector3(box[0], box[1], box[2]);
+            Vector3 v2 = new Vector3(box[3], box[4], box[5]);
 
             Vector3 v3 = v1 - v2;
             result[0] = Math.Abs(v3.X);
@@ -239,8 +237,8 @@ namespace SW_API
         {
             dynamic box1 = _face.GetBox();
 
-            Vector3 v1 = new Vector3(box1[0], box1[2], box1[4]);
-            Vector3 v2 = new Vector3(box1[1], box1[3], box1[5]);
+            Vector3 v1 = new Vector3(box1[0], box1[1], box1[2]);
+            Vector3 v2 = new Vector3(box1[3], box1[4], box1[5]);
 
             Vector3 v3 = v1 - v2;
             return Math.Max(Math.Max(Math.Abs(v3.X), Math.Abs(v3.Y)), Math.Abs(v3.Z));

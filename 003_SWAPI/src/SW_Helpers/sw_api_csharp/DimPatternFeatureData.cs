@@ -59,7 +59,8 @@ namespace SW_API
         {
             bool result = _data.AddInstanceAt(false, -1);
             var ix = Count - 1;
-            _data.SetInstanceDimensionValue(ix, controllingdimension, value);
+            if (result)
+                _data.SetInstanceDimensionValue(ix, controllingdimension, value);
             return result;
         }
         public bool AddDimension(string controllingDimension, ModelDocument modelDoc)

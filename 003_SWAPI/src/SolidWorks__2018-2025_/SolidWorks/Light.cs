@@ -48,7 +48,7 @@ namespace SW_API
         {
             dynamic val = modelDoc._modelDoc.get_LightSourcePropertyValues(ID);
             SourceName = modelDoc._modelDoc.GetLightSourceName(ID);
-            UserName = (string)modelDoc._modelDoc[ID];
+            UserName = modelDoc._modelDoc.get_LightSourceUserName(ID);
             FeatureID = featureId;
             Type = (LightType) SystemEx.Unpack.AsInt(val[0]);
             Intensity = val[1];

@@ -72,7 +72,7 @@ namespace SW_API
         public override void SetValueFromString(string value)
         {
             double val;
-            double.TryParse(value, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out val);
+            val = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
             Value = val;
         }
     }

@@ -217,6 +217,7 @@ namespace SW_API
             {
                 SolidWorks.Interop.sldworks.Feature feat = _entity as SolidWorks.Interop.sldworks.Feature;
                 var vfaces = feat.GetFaces();
+                if (vfaces == null) return result;
                foreach(var faceobj in vfaces)
                 {
                     SolidWorks.Interop.sldworks.Face2 face = faceobj as SolidWorks.Interop.sldworks.Face2;

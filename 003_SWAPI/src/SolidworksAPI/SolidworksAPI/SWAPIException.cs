@@ -21,8 +21,8 @@ namespace SW_API
                 Exception e = InnerException;
                 while (e != null)
                 {
-                    result += e.GetBaseException().Message + Environment.NewLine;
-                    e = e.InnerException;
+                    result += e.Message + (e is SWAPIException ? "" : Environment.NewLine);
+                    e = e is SWAPIException ? null : e.InnerException;
                 }
                 return result;
             }

@@ -20,7 +20,7 @@ namespace SW_API
         }
         public void Info(Func<string> logFunction)
         {
-            Log.Info(logFunction);
+            Log.Info(new LogMessageGenerator(logFunction));
         }
         public void Info(string message, params object[] args)
         {

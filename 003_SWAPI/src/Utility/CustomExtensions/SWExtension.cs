@@ -647,7 +647,7 @@ namespace SW_API
             try
             {
                 var components = (object[])assemblyDoc.GetComponents(topLevel);
-                return components.Cast<Component2>();
+                return components?.Cast<Component2>() ?? Enumerable.Empty<Component2>();
             }
             catch (Exception ex)
             {
@@ -1071,11 +1071,11 @@ namespace SW_API
             try
             {
                 var sketchSegment = sketchManager.CreateLine(startPoint.X, startPoint.Y, startPoint.Z, endPoint.X, endPoint.Y, endPoint.Z);
-                sketchSegment.ConstructionGeometry = true;
                 if (sketchSegment == null)
                 {
                     throw new SWAPIException("CreateCenterLine failed to create construction line!");
                 }
+                sketchSegment.ConstructionGeometry = true;
                 if (sketchSegment.GetType() != (int)swSketchSegments_e.swSketchLINE)
                 {
                     throw new SWAPIException("Result sketch segment type is not sketch line!");
@@ -1794,7 +1794,7 @@ namespace SW_API
                     SWLogger.Warn($"There was a problem opening file {path} \nError {swErr.ToString()} \nWarning {swWarn.ToString()}");
                 }
 
-                if ((warnings & (int)swFileLoadWarning_e.swFileLoadWarning_NeedsRegen) != 0)
+                if (swDoc != null && (warnings & (int)swFileLoadWarning_e.swFileLoadWarning_NeedsRegen) != 0)
                 {
                     swDoc.ForceRebuild3(false);
                 }

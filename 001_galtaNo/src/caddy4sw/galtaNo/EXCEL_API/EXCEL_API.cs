@@ -134,7 +134,7 @@ namespace galtaNo.EXCEL_API
         /// </summary>
         public Range FindFirst(string text)
         {
-            var cell = _cells.Find(text);
+            var cell = _cells.Find(text, LookAt: Excel.XlLookAt.xlWhole);
             return cell == null ? null : new Range(cell, 1, 1);
         }
 

@@ -114,7 +114,7 @@ namespace SW_API
         /// </summary>
         public override bool Equals(object obj)
         {
-            if (_modelDoc == null && (obj as ModelDocument)?._modelDoc == null)
+            if (_modelDoc == null && obj is ModelDocument && (obj as ModelDocument)._modelDoc == null)
             {
                 return true;
             }
@@ -766,13 +766,19 @@ namespace SW_API
             {
                 throw new SWAPIException("Failed to attach design table!");
             }
-            if (!designTable.SaveAsExcelFile(outputPath))
+            try
             {
-                throw new SWAPIException("Failed to save design table as external file!");
+                if (!designTable.SaveAsExcelFile(outputPath))
+                {
+                    throw new SWAPIException("Failed to save design table as external file!");
+                }
             }
-            if (designTable.IsActive())
+            finally
             {
-                designTable.Detach();
+                if (designTable.IsActive())
+                {
+                    designTable.Detach();
+                }
             }
         }
 
@@ -882,8 +888,8 @@ namespace SW_API
                                 throw new IndexOutOfRangeException($"Index is out of range for this parameters!");
                             }
                             string afterSetValueString = afterSetValuesString[indexes.First()];
-                            bool parsedAfterSetResult = double.TryParse(afterSetValueString, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double afterSetValue);
-                            bool parsedBeforeSetResult = double.TryParse(values[i], NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double beforeSetValue);
+                            bool parsedAfterSetResult = double.TryParse(afterSetValueString, NumberStyles.Float, CultureInfo.InvariantCulture, out double afterSetValue);
+                            bool parsedBeforeSetResult = double.TryParse(values[i], NumberStyles.Float, CultureInfo.InvariantCulture, out double beforeSetValue);
                             const double epsilon = 0.01;
                             if ((parsedAfterSetResult && parsedBeforeSetResult) && (Math.Abs(afterSetValue - beforeSetValue) > epsilon))
                             {
@@ -1531,6 +1537,10 @@ namespace SW_API
             try
             {
                 bool successfullyShown = ShowConfiguration(baseConfigurationName);
+                if (!successfullyShown)
+                {
+                    throw new SWAPIException($"Base configuration {baseConfigurationName} not found!");
+                }
                 return new Configuration(SWExtension.SW_AddConfiguration(_modelDoc, configurationName), _modelDoc, SWInstance);
             }
             catch (Exception e)
@@ -1802,6 +1812,10 @@ namespace SW_API
         {
             List<ModelView> modelViews = new List<ModelView>();
             object[] nativeModelViews = _modelDoc.Extension.GetModelViews() as object[];
+            if (nativeModelViews == null)
+            {
+                return modelViews;
+            }
             foreach (object nativeModelView in nativeModelViews)
             {
                 if (nativeModelView is SolidWorks.Interop.sldworks.ModelView modelView)
@@ -1940,7 +1954,10 @@ namespace SW_API
 
             foreach (string standardViewString in standardViews)
             {
-                Enum.TryParse(standardViewString, out StandardViews standardView);
+                if (!Enum.TryParse(standardViewString, out StandardViews standardView))
+                {
+                    throw new SWAPIException($"Unknown standard view {standardViewString}!");
+                }
                 _modelDoc.ShowNamedView2("", (int)standardView);
                 ZoomToFit();
                 ZoomToFit();

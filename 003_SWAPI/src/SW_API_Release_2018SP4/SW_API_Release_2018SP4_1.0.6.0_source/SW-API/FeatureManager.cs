@@ -137,15 +137,15 @@ namespace SW_API
 
         public Body[] PreSplitBody()
         {
-            if (_featureManager.PreSplitBody2() is SWBody2[] bods)
-                return bods.Select<SWBody2,Body>(s => new Body(s, _document.SWInstance)).ToArray();
+            if (_featureManager.PreSplitBody2() is object[] bods)
+                return bods.Cast<SWBody2>().Select<SWBody2,Body>(s => new Body(s, _document.SWInstance)).ToArray();
             else throw new SWAPIException("PresplitBody2 return null or cannot cast to body2 array!");
         }
 
         public Feature PostSplitBody(Body[] bodies, bool consumeCut, Vertex[] origins, string[] bodyNames)
         {
-            var bods = bodies.Select(s => s._body);
-            var result = _featureManager.PostSplitBody(bods, consumeCut, origins, bodyNames);
+            var bods = bodies.Select(s => (object)s._body).ToArray();
+            var result = _featureManager.PostSplitBody(bods, consumeCut, origins?.Select(o => (object)o?._vertex).ToArray(), bodyNames);
             if (result != null)
             {
                 return new Feature(result, _document.SWInstance);
@@ -232,7 +232,7 @@ namespace SW_API
                     reverse = false;
                     if (onSketchPlaneNormal)
                     {
-                        if (onSketchPlaneNormal && angle == 180) reverse = true;
+                        if (onSketchPlaneNormal && angle > 90) reverse = true;
                         if (optionalSketchContour != null) optionalSketchContour.Select(false, selData);
                         else sketch.Select(false, 0);
                     }
@@ -315,7 +315,7 @@ namespace SW_API
         {
             try
             {
-                var checkStatus = sketch.CheckFeatureUse(SWSketchCheckFeatureProfileUsage.swSketchCheckFeature_BASEEXTRUDE, out _, out _);
+                var checkStatus = sketch.CheckFeatureUse(SWSketchCheckFeatureProfileUsage.swSketchCheckFeature_CUTEXTRUDE, out _, out _);
                 if (checkStatus != SWSketchCheckFeatureStatus.swSketchCheckFeature_OK)
                 {
                     SWLogger.Error($"Sketch {sketch.Name} cannot be used for cut. Status: {checkStatus}");
@@ -359,7 +359,7 @@ namespace SW_API
         {
             try
             {
-                var checkStatus = sketch.CheckFeatureUse(SWSketchCheckFeatureProfileUsage.swSketchCheckFeature_BOSSEXTRUDETHIN, out _, out _);
+                var checkStatus = sketch.CheckFeatureUse(SWSketchCheckFeatureProfileUsage.swSketchCheckFeature_CUTEXTRUDETHIN, out _, out _);
                 if (checkStatus != SWSketchCheckFeatureStatus.swSketchCheckFeature_OK)
                 {
                     return null;

@@ -25,15 +25,21 @@ namespace SW_API
             _tempPath = Path.GetTempFileName();
             _path.SafeCopyTo(_tempPath, true);
             File.SetAttributes(_tempPath, FileAttributes.Normal);
-            using (var stream = File.Open(_tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            try
             {
-                using (var excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream))
+                using (var stream = File.Open(_tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
-                    excelReader.IsFirstRowAsColumnNames = true;
-                    _dataSet = excelReader.AsDataSet();
+                    using (var excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream))
+                    {
+                        excelReader.IsFirstRowAsColumnNames = true;
+                        _dataSet = excelReader.AsDataSet();
+                    }
                 }
             }
-            File.Delete(_tempPath);
+            finally
+            {
+                File.Delete(_tempPath);
+            }
         }
 
         public void Dispose()

@@ -249,7 +249,7 @@ namespace SW_API
             if (bodyFolder == null)
                 return indices;
 
-            var bodies = bodyFolder.GetBodies() as object[];
+            var bodies = bodyFolder.GetBodies() as object[] ?? new object[0];
 
             for (int i = 0; i < bodies.Length; i++)
             {
