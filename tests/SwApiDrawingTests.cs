@@ -113,7 +113,7 @@ namespace Tests
             Assert.Null(part.CreateRenderMaterial(Path.Combine(folder, "missing.p2m"), part));
             var rm = part.CreateRenderMaterial(Docs.Write(folder, "red.p2m", ""), part);
             rm.Height = 0.3;
-            var copy = part.CreateRenderMaterial(Docs.Write(folder, "red.p2m", ""), part);
+            var copy = part.CreateRenderMaterial(Path.Combine(folder, "red.p2m"), part);
             copy.setPropertiesFrom(rm);
             Assert.Equal(0.3, copy.Height);
             Assert.Null(rm.GetThisAppearanceSetting(out var dss));
