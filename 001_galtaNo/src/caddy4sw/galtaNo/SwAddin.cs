@@ -564,7 +564,7 @@ namespace galtaNo
 
                 //Output to DXF / DWG
                 int options = 0;
-                options |= 1;
+                options |= (int)PartDocument.ExportSheetMetalOptions.ExportFlatPattern;
                 var flatPatternCount = dictioanry.Count;
                 if (flatPatternCount != 0)
                 {
@@ -663,7 +663,7 @@ namespace galtaNo
                     for (int i = 0; i < bodies.Count; i++)
                     {
                         Body visibleBody = bodies[i];
-                        pointArray = (double[])visibleBody.BodyBox;
+                        pointArray = visibleBody.BodyBox;
                         coordUnit = DrawBoundingBox(swModel, pointArray, visibleBody.Name);
 
                         if (coordUnit != null)
@@ -709,7 +709,7 @@ namespace galtaNo
                     swModel.DeleteSelection(true);
                 }
 
-                Sketch swSketch = (Sketch)swModel.SketchManager.Create3DSketch();
+                Sketch swSketch = swModel.SketchManager.Create3DSketch();
                 swModel.BeginEditSketch(swSketch);
 
                 swModel.SketchManager.AddToDB = true;
@@ -739,7 +739,7 @@ namespace galtaNo
                 swSketchLines[10] = swModel.SketchManager.CreateLine(swSketchPts[6].X, swSketchPts[6].Y, swSketchPts[6].Z, swSketchPts[7].X, swSketchPts[7].Y, swSketchPts[7].Z);
                 swSketchLines[11] = swModel.SketchManager.CreateLine(swSketchPts[7].X, swSketchPts[7].Y, swSketchPts[7].Z, swSketchPts[4].X, swSketchPts[4].Y, swSketchPts[4].Z);
 
-                ((Feature)swSketch).Name = fName;
+                swSketch.Name = fName;
 
                 swModel.SketchManager.DisplayWhenAdded = true;
                 swModel.SketchManager.AddToDB = false;
@@ -847,7 +847,7 @@ namespace galtaNo
                             fileArray[i] = bodyPartPathList[i];
                         }
                         List<ModelDocument> partModelDocList = new List<ModelDocument>();
-                        var newSplitBody2 = (Feature)activeDoc.FeatureManager.PostSplitBody
+                        var newSplitBody2 = activeDoc.FeatureManager.PostSplitBody
                                (flippedBodies,
                                false,
                                z_VertexArray,
@@ -893,7 +893,7 @@ namespace galtaNo
 
             foreach (string splitModelDocPath in splitModelDocPathList)
             {
-                using (ModelDocument partDoc = this.SWInstance.OpenDoc(splitModelDocPath, "", 1))
+                using (ModelDocument partDoc = this.SWInstance.OpenDoc(splitModelDocPath, "", (int)swDocumentTypes_e.swDocPART))
                 {
                     partDoc.ZoomToFit();
                     saveResult = partDoc.SaveAs(Path.ChangeExtension(splitModelDocPath, ".jpg"), (int)swSaveAsOptions_e.swSaveAsOptions_Silent);
@@ -1155,7 +1155,7 @@ namespace galtaNo
                             progress.UpdateProgress(step);
                             progress.UpdateTitle(string.Format(progressText, step, stepCount, component.ModelDocument.FileName));
 
-                            using (ModelDocument componentDocument2 = this.SWInstance.ActivateDoc(component.ModelDocument.PathName, true, 0))
+                            using (ModelDocument componentDocument2 = this.SWInstance.ActivateDoc(component.ModelDocument.PathName, true, (int)swRebuildOnActivation_e.swUserDecision))
                             {
                                 UpdateDesignTableExcelReferences(componentDocument2, parameterMap);
                                 componentDocument2.Save();
@@ -1164,7 +1164,7 @@ namespace galtaNo
                     }
                 }
 
-                this.SWInstance.ActivateDoc(activeDoc.PathName, true, 0);
+                this.SWInstance.ActivateDoc(activeDoc.PathName, true, (int)swRebuildOnActivation_e.swUserDecision);
                 UpdateDesignTableExcelReferences(activeDoc, parameterMap);
                 activeDoc.Save();
                 progress.End();
