@@ -55,7 +55,7 @@ namespace SW_API
         {
             get
             {
-                return ((Body2)_body).HasMaterialPropertyValues();
+                return _body.HasMaterialPropertyValues();
             }
         }
 

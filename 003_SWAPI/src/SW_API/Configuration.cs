@@ -46,8 +46,7 @@ namespace SW_API
 
         public bool ContainsDisplayState(string name)
         {
-            var namesds = GetDisplayStateNames();
-            return namesds.Contains(name);
+            return GetDisplayStateNames().Contains(name);
         }
 
         public bool DeleteDisplayState(string name)
@@ -70,9 +69,7 @@ namespace SW_API
         {
             if (ContainsDisplayState(dsName))
             {
-                var a = this._configuration.GetDisplayStateProperties(dsName);
-                double[] result = a;
-                return result;
+                return this._configuration.GetDisplayStateProperties(dsName);
             }
             return new double[0];
         }
@@ -88,8 +85,7 @@ namespace SW_API
             {
                 throw new SWAPIException("Failed to retrieve display state name for configuration " + this._configuration.Name);
             }
-            var result = a.ToArray();
-            return result;
+            return a.ToArray();
         }
 
         #endregion Display states

@@ -44,8 +44,7 @@ namespace SW_API
         /// </summary>
         public string[] GetNames()
         {
-            dynamic fieldNames = _customPropertyManager.GetNames();
-            return fieldNames as string[];
+            return _customPropertyManager.GetNames() as string[];
         }
 
         /// <summary>
@@ -57,14 +56,14 @@ namespace SW_API
             string valueOut;
             bool wasResolved;
             string valOutEval;
-            swCustomInfoGetResult_e valueIs3 = (swCustomInfoGetResult_e)_customPropertyManager.Get5(
+            swCustomInfoGetResult_e getResult = (swCustomInfoGetResult_e)_customPropertyManager.Get5(
                 field,
                 false,
                 out valOutEval,
                 out valueOut,
                 out wasResolved);
 
-            if (valueIs3 == swCustomInfoGetResult_e.swCustomInfoGetResult_NotPresent)
+            if (getResult == swCustomInfoGetResult_e.swCustomInfoGetResult_NotPresent)
             {
                 throw new KeyNotFoundException("Custom property does not exist: " + field);
             }

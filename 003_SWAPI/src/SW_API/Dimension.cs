@@ -64,16 +64,13 @@ namespace SW_API
             }
             set
             {
-                double val = Convert.ToDouble(value);
-                setUserValueThisConfiguration(val);
+                setUserValueThisConfiguration(Convert.ToDouble(value));
             }
         }
 
         public override void SetValueFromString(string value)
         {
-            double val;
-            val = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
-            Value = val;
+            Value = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -104,8 +104,7 @@ namespace SW_API
             object[] entities = _dss.Entities as object[];
             if (entities != null && entities.Count() > 0)
             {
-                Entity entity = new Entity(entities[0], _swInstance);
-                return entity;
+                return new Entity(entities[0], _swInstance);
             }
 
             return null;
@@ -231,15 +230,15 @@ namespace SW_API
         /// </summary>
         public void SetModelDocs(List<Entity> entities)
         {
-            var parts = new List<SolidWorks.Interop.sldworks.ModelDoc2>();
+            var modelDocs = new List<SolidWorks.Interop.sldworks.ModelDoc2>();
             foreach (var entity in entities)
             {
                 if (entity.IsModelDoc())
                 {
-                    parts.Add(entity.AsNativeObject() as SolidWorks.Interop.sldworks.ModelDoc2);
+                    modelDocs.Add(entity.AsNativeObject() as SolidWorks.Interop.sldworks.ModelDoc2);
                 }
             }
-            _dss.Entities = parts.ToArray();
+            _dss.Entities = modelDocs.ToArray();
         }
 
         /// <summary>
@@ -279,15 +278,15 @@ namespace SW_API
         /// </summary>
         public void SetFeatures(List<Entity> entities)
         {
-            var components = new List<SolidWorks.Interop.sldworks.Feature>();
+            var features = new List<SolidWorks.Interop.sldworks.Feature>();
             foreach (var entity in entities)
             {
                 if (entity.IsFeature())
                 {
-                    components.Add(entity.AsNativeObject() as SolidWorks.Interop.sldworks.Feature);
+                    features.Add(entity.AsNativeObject() as SolidWorks.Interop.sldworks.Feature);
                 }
             }
-            _dss.Entities = components.ToArray();
+            _dss.Entities = features.ToArray();
         }
 
         /// <summary>
@@ -295,15 +294,15 @@ namespace SW_API
         /// </summary>
         public void SetBodies(List<Entity> entities)
         {
-            var surfaces = new List<SolidWorks.Interop.sldworks.Body2>();
+            var bodies = new List<SolidWorks.Interop.sldworks.Body2>();
             foreach (var entity in entities)
             {
                 if (entity.IsBody())
                 {
-                    surfaces.Add(entity.AsNativeObject() as SolidWorks.Interop.sldworks.Body2);
+                    bodies.Add(entity.AsNativeObject() as SolidWorks.Interop.sldworks.Body2);
                 }
             }
-            _dss.Entities = surfaces.ToArray();
+            _dss.Entities = bodies.ToArray();
         }
 
         /// <summary>

@@ -391,8 +391,7 @@ namespace SW_API
             {
                 return null;
             }
-            var result = annotations.Select(a => new Annotation(a));
-            return result;
+            return annotations.Select(a => new Annotation(a));
         }
         /// <summary>
         /// SolidWorks uses auto compute sizes and they need to be changed on each drawing

@@ -246,8 +246,7 @@ namespace SW_API
         {
             SolidWorks.Interop.sldworks.Entity entity = _entity as SolidWorks.Interop.sldworks.Entity;
             if (entity == null) return false;
-            var result = entity.Select4(append, (selectData!=null) ? selectData._selectData : null);
-            return result;
+            return entity.Select4(append, (selectData!=null) ? selectData._selectData : null);
         }
 
         public double GetMappingWidth()

@@ -146,7 +146,7 @@ namespace SW_API
 
         public override bool Equals(object obj)
         {
-            var sw_face = _face as Face2;
+            var sw_face = _face;
             var target = obj as Face;
             var sw_other = target != null ? target._face : null;
             

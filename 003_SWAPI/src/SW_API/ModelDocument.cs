@@ -11,6 +11,7 @@ namespace SW_API
     using System.Linq;
     using SolidWorks.Interop.sldworks;
     using SolidWorks.Interop.swconst;
+    using SolidWorks.Interop.swcommands;
     using SolidWorks.Interop.swdocumentmgr;
     using SolidWorks.Interop.swpublished;
     using SystemEx;
@@ -308,9 +309,7 @@ namespace SW_API
         {
             string[] displayStateNames = rm.GetLinkedDisplayStates().ToArray();
             
-            bool success = _modelDoc.Extension.AddDisplayStateSpecificRenderMaterial(rm._rm, 3, displayStateNames, out int mId, out int mId2);
-
-            return success;
+            return _modelDoc.Extension.AddDisplayStateSpecificRenderMaterial(rm._rm, (int)swDisplayStateOpts_e.swSpecifyDisplayState, displayStateNames, out int mId, out int mId2);
         }
 
         /// <summary>
@@ -320,8 +319,7 @@ namespace SW_API
         /// <param name="displayStateNames">展示状态名字的数组</param>
         public bool AddDisplayStateSpecificRenderMaterial(RenderMaterial rm, string[] displayStateNames)
         {
-            bool success = _modelDoc.Extension.AddDisplayStateSpecificRenderMaterial(rm._rm, 3, displayStateNames, out int mId, out int mId2);
-            return success;
+            return _modelDoc.Extension.AddDisplayStateSpecificRenderMaterial(rm._rm, (int)swDisplayStateOpts_e.swSpecifyDisplayState, displayStateNames, out int mId, out int mId2);
         }
 
         public void AddRenderMaterialToDisplayState(RenderMaterial rm, string displayStateName)
@@ -1086,8 +1084,7 @@ namespace SW_API
                 return null;
             }
 
-            RenderMaterial rm = new RenderMaterial(renderMaterial, rootModelDoc, SWInstance, component);
-            return rm;
+            return new RenderMaterial(renderMaterial, rootModelDoc, SWInstance, component);
         }
 
         /// <summary>
@@ -1117,8 +1114,7 @@ namespace SW_API
                 return null;
             }
 
-            Decal decal = new Decal(nativeDecal, rootModelDoc, SWInstance, component);
-            return decal;
+            return new Decal(nativeDecal, rootModelDoc, SWInstance, component);
         }
 
         /// <summary>
@@ -1178,8 +1174,7 @@ namespace SW_API
             int[] ids = new int[] { id };
             int[] ids2 = new int[] { id2 };
             material.RemoveAllEntities();
-            bool success = _modelDoc.Extension.DeleteDisplayStateSpecificRenderMaterial(ids, ids2);
-            return success;
+            return _modelDoc.Extension.DeleteDisplayStateSpecificRenderMaterial(ids, ids2);
         }
 
 
@@ -1258,8 +1253,7 @@ namespace SW_API
                 {
                     throw new SWAPIException("Cannot save in memory model document without setting path name first!");
                 }
-                bool success = SWExtension.SW_Save(_modelDoc);
-                return success;
+                return SWExtension.SW_Save(_modelDoc);
             }
             catch (Exception)
             {
@@ -1517,8 +1511,7 @@ namespace SW_API
                 {
                     return false;
                 }
-                int i = (int)(swDeleteSelectionOptions_e.swDelete_Absorbed | swDeleteSelectionOptions_e.swDelete_Children);
-                return _modelDoc.Extension.DeleteSelection2(i);
+                return _modelDoc.Extension.DeleteSelection2((int)(swDeleteSelectionOptions_e.swDelete_Absorbed | swDeleteSelectionOptions_e.swDelete_Children));
             }
             catch (Exception e)
             {
@@ -1597,8 +1590,7 @@ namespace SW_API
                     option = option + (int)swDeleteSelectionOptions_e.swDelete_Children;
                 }
 
-                bool result = _modelDoc.Extension.DeleteSelection2(option);
-                return result;
+                return _modelDoc.Extension.DeleteSelection2(option);
             }
             catch (Exception e)
             {
@@ -1676,8 +1668,7 @@ namespace SW_API
         /// <returns>true 成功, otherwise false</returns>
         public bool AutoArrangeDimensions(double spaceValue)
         {
-            bool success = AlignDimensions(AlignDimensionType.AutoArrange, spaceValue);
-            return success;
+            return AlignDimensions(AlignDimensionType.AutoArrange, spaceValue);
         }
 
         /// <summary>
@@ -2009,8 +2000,7 @@ namespace SW_API
             {
                 return null;
             }
-            Camera publicCamera = new Camera(camera, SWInstance);
-            return publicCamera;
+            return new Camera(camera, SWInstance);
         }
 
         /// <summary>
@@ -2028,7 +2018,7 @@ namespace SW_API
         /// </summary>
         public void ToggleFeatureManager()
         {
-            _modelDoc.Extension.RunCommand(2556, "");
+            _modelDoc.Extension.RunCommand((int)swCommands_e.swCommands_Toggle_Featuremanager, "");
         }
         #endregion
 
@@ -2128,8 +2118,7 @@ namespace SW_API
             try
             {
                 document = new Document(partPath, false);
-                IEnumerable<string> names = document.GetAllConfigurationNames();
-                return names;
+                return document.GetAllConfigurationNames();
             }
             catch (Exception e)
             {
@@ -2349,8 +2338,7 @@ namespace SW_API
         /// <returns>all references to this object unless swObject is a part or face.</returns>
         public object GetPersistReference(Entity entity)
         {
-            object obj = _modelDoc.Extension.GetPersistReference3(entity.AsNativeObject());
-            return obj;
+            return _modelDoc.Extension.GetPersistReference3(entity.AsNativeObject());
         }
 
         public object GetPersistReference(Component component)
@@ -2449,7 +2437,7 @@ namespace SW_API
 
         public int GetTessellationQuality()
         {
-            return (int)_modelDoc.GetTessellationQuality();
+            return _modelDoc.GetTessellationQuality();
         }
 
         /// <summary>

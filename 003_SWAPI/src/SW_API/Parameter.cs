@@ -67,8 +67,7 @@ namespace SW_API
             {
                 case ValueType.Double:
                 case ValueType.Integer:
-                    var dbl = Convert.ToDouble(value);
-                    _parameter.SetDoubleValue(dbl);
+                    _parameter.SetDoubleValue(Convert.ToDouble(value));
                     break;
                 case ValueType.String:
                     _parameter.SetStringValue(value);
@@ -90,8 +89,7 @@ namespace SW_API
             {
                 case ValueType.Double:
                 case ValueType.Integer:
-                    var dbl = Convert.ToDouble(value);
-                    _parameter.SetDoubleValue(dbl);
+                    _parameter.SetDoubleValue(Convert.ToDouble(value));
                     break;
                 case ValueType.String:
                     throw new NotSupportedException();

@@ -61,8 +61,7 @@ namespace SW_API
         /// swProgressBar.UpdateProgress(iProcessedThreadCount + 1);
         public bool UpdateProgress(int position)
         {
-            var ret = _progressBar.UpdateProgress(position);
-            return ret == 1;
+            return _progressBar.UpdateProgress(position) == 1;
         }
 
         /// <summary>

@@ -113,9 +113,9 @@ namespace SW_API
 
         public override bool Equals(object o2)
         {
-            var o1 = (SolidWorks.Interop.sldworks.RenderMaterial)_rm;
+            var o1 = _rm;
             var other = o2 as RenderMaterial;
-            var o2a = other?._rm as SolidWorks.Interop.sldworks.RenderMaterial;
+            var o2a = other?._rm;
             if (o1 == null && o2a == null) return true;
             if (o1 == null | o2a == null) return false;
             if (ID != other.ID)
@@ -191,18 +191,17 @@ namespace SW_API
             return eModelDoc;
         }
 
-        public bool Update(out int pw1, out int pw2)
+        public bool Update(out int materialId1, out int materialId2)
         {
-            pw1 = 0;
-            pw2 = 0;
+            materialId1 = 0;
+            materialId2 = 0;
             var eModelDoc = GetOwnerModelDoc();
             if (eModelDoc == null)
                 return false;
 
             string[] dsnames = GetLinkedDisplayStates().ToArray();
 
-            bool ret = eModelDoc._modelDoc.Extension.AddDisplayStateSpecificRenderMaterial(_rm, (int)swDisplayStateOpts_e.swSpecifyDisplayState, dsnames, out pw1, out pw2);
-            return ret;
+            return eModelDoc._modelDoc.Extension.AddDisplayStateSpecificRenderMaterial(_rm, (int)swDisplayStateOpts_e.swSpecifyDisplayState, dsnames, out materialId1, out materialId2);
         }
 		
 		public bool SetThisAppearanceSetting(AppearanceSetting asettings, DisplayStateSetting dss)
@@ -698,8 +697,7 @@ namespace SW_API
 
             int materialId1, materialId2;
             _rm.GetMaterialIds(out materialId1, out materialId2);
-            ulong x = ((ulong)materialId2 << 32) | (uint)materialId1;
-            return x;
+            return ((ulong)materialId2 << 32) | (uint)materialId1;
         }
 
         public bool AddEntity(Entity entity)
@@ -798,8 +796,7 @@ namespace SW_API
         {
             double uX, uY, uZ;
             _rm.GetUDirection2(out uX, out uY, out uZ);
-            var udir = new Vector3(uX, uY, uZ);
-            return udir;
+            return new Vector3(uX, uY, uZ);
         }
         public Vector3 GetVDirection()
         {

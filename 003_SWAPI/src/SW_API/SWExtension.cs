@@ -48,7 +48,7 @@ namespace SW_API
                     throw new SWAPIException("Could not retrieve drawing views for this drawing!");
                 }
 
-                return (object[])oView;
+                return oView;
             }
             catch (Exception ex)
             {
@@ -90,8 +90,7 @@ namespace SW_API
                 var view = (View)drawing._drawingDoc.CreateDrawViewFromModelView3(modelName, viewName, xPos, yPos, 0);
                 if (view == null)
                     throw new SWAPIException($"Drawing view for {modelName} was not created!");
-                DrawingView ret = new DrawingView(view, drawing);
-                return ret;
+                return new DrawingView(view, drawing);
             }
             catch (Exception ex)
             {
@@ -115,8 +114,7 @@ namespace SW_API
                     throw new SWAPIException("No drawing views exist in this sheet!");
                 }
 
-                DrawingView swView = new DrawingView(oView, drawing);
-                return swView;
+                return new DrawingView(oView, drawing);
             }
             catch (Exception ex)
             {
@@ -127,13 +125,13 @@ namespace SW_API
         {
             try
             {
-                var oView = drawing._drawingDoc.GetSheetNames();
-                if (oView == null)
+                var sheetNames = drawing._drawingDoc.GetSheetNames();
+                if (sheetNames == null)
                 {
                     throw new SWAPIException("Function returned no sheet names!");
 
                 }
-                return (string[])oView;
+                return (string[])sheetNames;
             }
             catch (Exception ex)
             {
@@ -265,8 +263,7 @@ namespace SW_API
                     throw new SWAPIException("Could not retrieve current sheet!");
                 }
 
-                DrawingSheet swSheet = new DrawingSheet(oSheet, drawing);
-                return swSheet;
+                return new DrawingSheet(oSheet, drawing);
             }
             catch (Exception ex)
             {
@@ -288,8 +285,8 @@ namespace SW_API
         {
             try
             {
-                var view = drawingView.InsertBreak(orientation, start, end, 2);
-                if (view == null)
+                var breakLine = drawingView.InsertBreak(orientation, start, end, 2);
+                if (breakLine == null)
                 {
                     return false;
                 }
@@ -319,8 +316,7 @@ namespace SW_API
                     return null;
                 }
 
-                DrawingView swView = new DrawingView(oNextView, drawingView._drawingDoc);
-                return swView;
+                return new DrawingView(oNextView, drawingView._drawingDoc);
             }
             catch (Exception ex)
             {
@@ -332,9 +328,7 @@ namespace SW_API
         {
             try
             {
-                string retName = drawingView.GetName2();
-
-                return retName;
+                return drawingView.GetName2();
             }
             catch (Exception ex)
             {
@@ -490,7 +484,7 @@ namespace SW_API
                 return featureManager.FeatureCutThin2(true, false, reverseDirection,
                                                         (int)swEndConditions_e.swEndCondBlind,
                                                         (int)swEndConditions_e.swEndCondBlind,
-                                                        depthOfCut, (double)depthOfCut,
+                                                        depthOfCut, depthOfCut,
                                                         false, false, false, false, 0, 0, false, false, false, false,
                                                         widthOfCut /* Thin feature thickness */,
                                                         0, 0, (int)swThinWallType_e.swThinWallMidPlane /* Thin feature type */, 0,
@@ -519,7 +513,7 @@ namespace SW_API
                 return featureManager.FeatureCut3(true, false, reverseDirection,
                                                (int)swEndConditions_e.swEndCondBlind,
                                                (int)swEndConditions_e.swEndCondBlind,
-                                               depthOfExtrusion, (double)depthOfExtrusion, false, false, false, false,
+                                               depthOfExtrusion, depthOfExtrusion, false, false, false, false,
                                                0, 0, false, false, false, false, false, false, true, true, true, false, 0, 0, false);
             }
             catch (Exception ex)
@@ -542,7 +536,7 @@ namespace SW_API
                 return featureManager.FeatureExtrusion3(true, false, reverseDirection,
                                                (int)swEndConditions_e.swEndCondBlind,
                                                (int)swEndConditions_e.swEndCondBlind,
-                                               depthOfExtrusion, (double)depthOfExtrusion, false, false, false, false,
+                                               depthOfExtrusion, depthOfExtrusion, false, false, false, false,
                                                0, 0, false, false, false, false, false, true, true, 0, 0, false);
             }
             catch (Exception ex)
@@ -832,8 +826,7 @@ namespace SW_API
         {
             try
             {
-                var retVal =  instance.GetSpecificFeature2();
-                return retVal ?? null;
+                return instance.GetSpecificFeature2();
             }
             catch (Exception ex)
             {
@@ -876,8 +869,7 @@ namespace SW_API
         {
             try
             {
-                var retVals = instance.IsSuppressed2((int)opts, configurationNames) as bool[];
-                return retVals;
+                return instance.IsSuppressed2((int)opts, configurationNames) as bool[];
             }
             catch (Exception ex)
             {
@@ -1153,8 +1145,7 @@ namespace SW_API
         {
             try
             {
-                int[] ret = sketchPoint.GetID();
-                return ret;
+                return sketchPoint.GetID();
             }
             catch (Exception ex)
             {
@@ -1181,8 +1172,7 @@ namespace SW_API
         {
             try
             {
-                int[] ret = sketchSegment.GetID();
-                return ret;
+                return sketchSegment.GetID();
             }
             catch (Exception ex)
             {
@@ -1672,7 +1662,7 @@ namespace SW_API
         {
             try
             {
-                var defTemplPath = instance.GetUserPreferenceStringValue(8);
+                var defTemplPath = instance.GetUserPreferenceStringValue((int)swUserPreferenceStringValue_e.swDefaultTemplatePart);
                 if (!System.IO.File.Exists(defTemplPath))
                 {
                     throw new System.IO.FileNotFoundException("Cannot find default part template!");
@@ -1700,7 +1690,7 @@ namespace SW_API
         {
             try
             {
-                var defTemplPath = instance.GetUserPreferenceStringValue(9);
+                var defTemplPath = instance.GetUserPreferenceStringValue((int)swUserPreferenceStringValue_e.swDefaultTemplateAssembly);
                 if (!System.IO.File.Exists(defTemplPath))
                 {
                     throw new System.IO.FileNotFoundException("Cannot find default assembly path!");
@@ -1727,7 +1717,7 @@ namespace SW_API
         {
             try
             {
-                var defTemplPath = instance.GetUserPreferenceStringValue(10);
+                var defTemplPath = instance.GetUserPreferenceStringValue((int)swUserPreferenceStringValue_e.swDefaultTemplateDrawing);
 
                 var docObj = instance.NewDocument(defTemplPath,
                     (int)swDwgPaperSizes_e.swDwgPaperA4size,

@@ -225,8 +225,7 @@ namespace SW_API
         {
             try
             {
-                var temp = _sketchManager.SW_CreatePoint(point);
-                return new SketchPoint(temp, ActiveSketch);
+                return new SketchPoint(_sketchManager.SW_CreatePoint(point), ActiveSketch);
             }
             catch (Exception ex)
             {

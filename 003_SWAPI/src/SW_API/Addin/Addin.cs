@@ -41,8 +41,7 @@ namespace SW_API.Addin
         public ProgressBar GetUserProgressBar()
         {
             SolidWorks.Interop.sldworks.UserProgressBar progressBar;
-            bool res = SWInstance._sldWorks.GetUserProgressBar(out progressBar);
-            if (!res)
+            if (!SWInstance._sldWorks.GetUserProgressBar(out progressBar))
             {
                 throw new SWAPIException("User progress bar retrieval failed!");
             }
@@ -67,9 +66,7 @@ namespace SW_API.Addin
         public static void RegisterFunctionBase(Type t, Type addinType)
         {
             SwAddinAttribute SWattr = null;
-            Type type = addinType;
-
-            foreach (System.Attribute attr in type.GetCustomAttributes(false))
+            foreach (System.Attribute attr in addinType.GetCustomAttributes(false))
             {
                 if (attr is SwAddinAttribute)
                 {

@@ -126,10 +126,10 @@ namespace SW_API.DocumentManager
         {
             try
             {
-                SolidWorks.Interop.swdocumentmgr.SwDmCustomInfoType name;
+                SolidWorks.Interop.swdocumentmgr.SwDmCustomInfoType dmType;
                 string linkedTo;
-                var toReturn = _configuration.GetCustomPropertyValues(fieldName, out name, out linkedTo);
-                type = (CustomInfoType)name;
+                var toReturn = _configuration.GetCustomPropertyValues(fieldName, out dmType, out linkedTo);
+                type = (CustomInfoType)dmType;
                 return toReturn;
             }
             catch (Exception e)
@@ -142,9 +142,9 @@ namespace SW_API.DocumentManager
         {
             try
             {
-                SolidWorks.Interop.swdocumentmgr.SwDmCustomInfoType name;
-                var toReturn = _configuration.GetCustomProperty(fieldName, out name);
-                type = (CustomInfoType)name;
+                SolidWorks.Interop.swdocumentmgr.SwDmCustomInfoType dmType;
+                var toReturn = _configuration.GetCustomProperty(fieldName, out dmType);
+                type = (CustomInfoType)dmType;
                 return toReturn;
             }
             catch (Exception e)
@@ -157,9 +157,9 @@ namespace SW_API.DocumentManager
         {
             try
             {
-                SolidWorks.Interop.swdocumentmgr.SwDmCustomInfoType name;
-                var toReturn = _configuration.GetCustomProperty2(fieldName, out name);
-                type = (CustomInfoType)name;
+                SolidWorks.Interop.swdocumentmgr.SwDmCustomInfoType dmType;
+                var toReturn = _configuration.GetCustomProperty2(fieldName, out dmType);
+                type = (CustomInfoType)dmType;
                 return toReturn;
             }
             catch (Exception e)
@@ -172,9 +172,9 @@ namespace SW_API.DocumentManager
         {
             try
             {
-                SolidWorks.Interop.swdocumentmgr.SwDmCustomInfoType name;
-                var toReturn = _configuration.GetCustomPropertyValues(customProperty, out name, out linkedTo);
-                type = (CustomInfoType)name;
+                SolidWorks.Interop.swdocumentmgr.SwDmCustomInfoType dmType;
+                var toReturn = _configuration.GetCustomPropertyValues(customProperty, out dmType, out linkedTo);
+                type = (CustomInfoType)dmType;
                 return toReturn;
             }
             catch (Exception e)
