@@ -49,9 +49,7 @@ namespace SW_API
 				flags = flags | (int)swBoundingBoxOptions_e.swBoundingBoxIncludeSketches;
 			}
 
-			var rtnBox = _assemblyDoc.GetBox(flags) as double[];
-
-			return rtnBox;
+			return _assemblyDoc.GetBox(flags) as double[];
 		}
 
 		/// <summary>
@@ -532,9 +530,7 @@ namespace SW_API
 			var _minPoint = new Vector3(_minMaxArray[0], _minMaxArray[1], _minMaxArray[2]);
 			var _maxPoint = new Vector3(_minMaxArray[3], _minMaxArray[4], _minMaxArray[5]);
 
-			var _diagonal = _maxPoint - _minPoint;
-
-			return _diagonal.Length;
+			return (_maxPoint - _minPoint).Length;
 		}
 
 		/// <summary>
@@ -571,9 +567,7 @@ namespace SW_API
 
 			foreach (Component _curComponent in _components)
 			{
-				HashSet<Decal> _matList = _curComponent.GetDecals();
-
-				_allDecals.UnionWith(_matList);
+				_allDecals.UnionWith(_curComponent.GetDecals());
 			}
 
 			return _allDecals;

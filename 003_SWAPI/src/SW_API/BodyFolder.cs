@@ -21,11 +21,11 @@ namespace SW_API
         public List<Body> GetBodies()
         {
             List<Body> bodies = new List<Body>();
-            dynamic oneBody = _bodyFolder.GetBodies();
+            dynamic bodyObjects = _bodyFolder.GetBodies();
 
-            if (oneBody == null) return bodies;
+            if (bodyObjects == null) return bodies;
 
-            foreach (object body in oneBody)
+            foreach (object body in bodyObjects)
             {
                 var nativeBody = body as SolidWorks.Interop.sldworks.Body2;
                 if (nativeBody != null)

@@ -127,7 +127,7 @@ namespace SW_API
             }
             foreach (var material in doc.GetActiveRenderMaterials(needsUpToDateMaterials))
             {
-                materials.Add(new RenderMaterial(material._rm, (ModelDocument)_assembly ?? doc, _swInstance, this));
+                materials.Add(new RenderMaterial(material._rm, _assembly ?? doc, _swInstance, this));
             }
             if (includeDecals)
             {
@@ -146,7 +146,7 @@ namespace SW_API
             }
             foreach (var decal in doc.GetDecals())
             {
-                decals.Add(new Decal(decal._decal, (ModelDocument)_assembly ?? doc, _swInstance, this));
+                decals.Add(new Decal(decal._decal, _assembly ?? doc, _swInstance, this));
             }
             return decals;
         }

@@ -49,9 +49,9 @@ namespace SW_API
         }
         public string GetDimName(int ix, int cdix)
         {
-            var cd = GetName(ix);
-            var id = GetControllingDimensionName(cdix);
-            return _data.GetInstanceDimensionName(cd, id);
+            var instanceName = GetName(ix);
+            var dimensionName = GetControllingDimensionName(cdix);
+            return _data.GetInstanceDimensionName(instanceName, dimensionName);
         }
         public int Count { get { return _data.GetInstanceCount(); } }
 
@@ -65,7 +65,7 @@ namespace SW_API
         }
         public bool AddDimension(string controllingDimension, ModelDocument modelDoc)
         {
-            var dim = modelDoc.SelectDisplayDimension(controllingDimension, false);
+            modelDoc.SelectDisplayDimension(controllingDimension, false);
             return _data.AddDimension();
         }
         public bool DeleteDimension(string controllingDimension)

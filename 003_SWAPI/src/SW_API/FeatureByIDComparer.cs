@@ -22,8 +22,8 @@ namespace SW_API
         /// </returns>
         public bool Equals(Feature o1, Feature o2)
         {
-            var f1 = (SolidWorks.Interop.sldworks.Feature)o1._feature;
-            var f2 = (SolidWorks.Interop.sldworks.Feature)o2._feature;
+            var f1 = o1._feature;
+            var f2 = o2._feature;
             if (f2 == null && f1 == null) return true;
             if (f1 == null || f2 == null) return false;
             return f1.GetID() == f2.GetID();

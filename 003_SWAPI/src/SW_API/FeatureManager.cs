@@ -48,14 +48,13 @@ namespace SW_API
             {
                 for (int i = 0; i < values.Count(); i++)
                 {
-                    bool r = _featureManager.InsertVaryInstanceOverride(dim,
-                        256, 1,
+                    _featureManager.InsertVaryInstanceOverride(dim,
+                        (int)PatternType.Variable, (int)OverrideType.Dimension,
                         0, i + 1, 0, values.ElementAt(i));
                 }
             }
 
-            SWFeature featureData = _featureManager.FeatureAdvancedTableDrivenPattern();
-            return new UnknownFeature(featureData, _instance);
+            return new UnknownFeature(_featureManager.FeatureAdvancedTableDrivenPattern(), _instance);
         }
 
         public List<Feature> GetFeatures(bool topLevelOnly)
@@ -243,7 +242,7 @@ namespace SW_API
                             reverse = true;
                         }
 
-                        var dirSketch = Document.SketchManager.Create3DSketch();
+                        Document.SketchManager.Create3DSketch();
                         var cPoint1 = new Vector3(sketch.SketchPlane.CornerPoints[0].Point);
                         var cPoint2 = cPoint1 + new Vector3(direction);
                         var line = Document.SketchManager.CreateLine(cPoint1, cPoint2, true);
@@ -370,7 +369,7 @@ namespace SW_API
                 {
                     throw new NotSupportedException("Only 2d sketch is supported!");
                 }
-                bool selected = sketch.Select(false, 4);
+                sketch.Select(false, 4);
                 if (cutDirection != null)
                 {
                     selData.Mark = 16;

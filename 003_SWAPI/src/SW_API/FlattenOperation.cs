@@ -37,8 +37,7 @@ namespace SW_API
                 flatFeature.Select(true);
             }
 
-            var selectionCount = _modelDoc.SelectionManager.GetSelectedObjectCount(-1);
-            return selectionCount == 0;
+            return _modelDoc.SelectionManager.GetSelectedObjectCount(-1) == 0;
         }
 
         private bool unsuppressFlattenFeature(Feature flatFeature)
@@ -94,14 +93,14 @@ namespace SW_API
                     var flatFeatures = (FlattenFolder.GetFlatPatterns() as object[]).Cast<SolidWorks.Interop.sldworks.Feature>();
                     foreach (SolidWorks.Interop.sldworks.Feature flatFeature in flatFeatures)
                     {
-                        var result = unsuppressFlattenFeature(flatFeature.ToPublic(_modelDoc.SWInstance));
+                        unsuppressFlattenFeature(flatFeature.ToPublic(_modelDoc.SWInstance));
                     }
                 }
                 else
                 {
                     foreach (var flatFeature in FlattenFeatures)
                     {
-                        var result = unsuppressFlattenFeature(flatFeature);
+                        unsuppressFlattenFeature(flatFeature);
                     }
                 }
             }

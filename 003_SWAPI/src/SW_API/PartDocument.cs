@@ -74,8 +74,7 @@ namespace SW_API
         public Feature FeatureById(int id)
         {
             var featureById = _partDoc.FeatureById(id);
-            Feature _feature = featureById == null ? null : new Feature(featureById, SWInstance);
-            return _feature;
+            return featureById == null ? null : new Feature(featureById, SWInstance);
         }
 
         /// Returns the entity with the specified name
@@ -85,8 +84,7 @@ namespace SW_API
         public Entity GetEntityByName(string name, int type)
         {
             var entityByName = _partDoc.GetEntityByName(name, type);
-            Entity entity = entityByName == null ? null : new Entity(entityByName, SWInstance);
-            return entity;
+            return entityByName == null ? null : new Entity(entityByName, SWInstance);
         }
 
         public List<Entity> GetNamedEntitiese()
@@ -131,7 +129,7 @@ namespace SW_API
                 isFlattenFolder = flattenOperation.FlattenFolder != null;
                 flattenOperation.SelectFlatPatterns(0);
 
-                return (_partDoc as PartDoc).ExportToDWG2(
+                return _partDoc.ExportToDWG2(
                     path, this.PathName, (int)swExportToDWG_e.swExportToDWG_ExportSheetMetal, singleFile,
                     viewOrientationClassic, false, false, sheetMetalFlags, null);
             }
@@ -232,9 +230,7 @@ namespace SW_API
             double deltaXSquared = Math.Pow(abPartBox[0] - abPartBox[3], 2.0);
             double deltaYSquared = Math.Pow(abPartBox[1] - abPartBox[4], 2.0);
             double deltaZSquared = Math.Pow(abPartBox[2] - abPartBox[5], 2.0);
-            double abLength = Math.Sqrt(deltaXSquared + deltaYSquared + deltaZSquared);
-
-            return abLength;
+            return Math.Sqrt(deltaXSquared + deltaYSquared + deltaZSquared);
         }
 
         public List<int> GetFeatureBodyIndices(Feature feature)
@@ -340,7 +336,7 @@ namespace SW_API
                     SelectByID(body, "SOLIDBODY", i != 0, 0);
                 }
 
-                var moveToFolder = FeatureManager.MoveToFolder(folderName, rootFolderFeature.Name, false);
+                FeatureManager.MoveToFolder(folderName, rootFolderFeature.Name, false);
             }
         }
 
@@ -418,8 +414,7 @@ namespace SW_API
             var currentBox = _partDoc.GetPartBox(true);
             var bBoxMin = new Vector3(currentBox[0], currentBox[1], currentBox[2]);
             var bBoxMax = new Vector3(currentBox[3], currentBox[4], currentBox[5]);
-            var bBoxDiagonal = bBoxMin - bBoxMax;
-            return bBoxDiagonal.Length;
+            return (bBoxMin - bBoxMax).Length;
         }
 
         public override double GetMappingWidth()
@@ -429,9 +424,7 @@ namespace SW_API
             Vector3 pMax = new Vector3(partBox[3], partBox[4], partBox[5]);
             Vector3 v3OverAll = pMin - pMax;
 
-            var width = Math.Max(Math.Max(Math.Abs(v3OverAll.X), Math.Abs(v3OverAll.Y)), Math.Abs(v3OverAll.Z));
-
-            return width;
+            return Math.Max(Math.Max(Math.Abs(v3OverAll.X), Math.Abs(v3OverAll.Y)), Math.Abs(v3OverAll.Z));
         }
 
         public override HashSet<RenderMaterial> GetActiveDecals()
@@ -476,7 +469,7 @@ namespace SW_API
         {
             var modelMaterials = new HashSet<RenderMaterial>();
 
-            var modelRenderMaterials = _modelDoc.Extension.GetRenderMaterials2(1, null) as object[];
+            var modelRenderMaterials = _modelDoc.Extension.GetRenderMaterials2((int)swDisplayStateOpts_e.swThisDisplayState, null) as object[];
 
             if (modelRenderMaterials == null)
                 return modelMaterials;

@@ -127,9 +127,7 @@ namespace SW_API
             }
 
             object[] parents = parentFeatures as object[];
-            IEnumerable<UnknownFeature> features = parents.Select(p => new UnknownFeature(_swInstance) { _Feature = (SolidWorks.Interop.sldworks.Feature)p });
-
-            return features;
+            return parents.Select(p => new UnknownFeature(_swInstance) { _Feature = (SolidWorks.Interop.sldworks.Feature)p });
         }
         public List<Feature> GetChildren()
         {
@@ -289,8 +287,7 @@ namespace SW_API
         {
             try
             {
-                swFeatureEditStatus_e res = _feature.SW_GetEditStatus();
-                return res == swFeatureEditStatus_e.swFeature_UnderEditing;
+                return _feature.SW_GetEditStatus() == swFeatureEditStatus_e.swFeature_UnderEditing;
             }
             catch (Exception ex)
             {
@@ -302,8 +299,7 @@ namespace SW_API
         {
             try
             {
-                swFeatureEditStatus_e res = _feature.SW_GetEditStatus();
-                return res == swFeatureEditStatus_e.swFeature_NonEditable;
+                return _feature.SW_GetEditStatus() == swFeatureEditStatus_e.swFeature_NonEditable;
             }
             catch (Exception ex)
             {
